@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AbilityDatabase : MonoBehaviour
+{
+    [Header("Abilities")]
+    public GameObject umbrella;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SummonDatabase : MonoBehaviour
+{
+    public GameObject beeHive;
+    public GameObject cowboyGhost;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EnemyActivator : MonoBehaviour
+{
+    public bool active;
+    public bool optional;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RainbowCloud : MonoBehaviour
+{
+    public Vector2 movement;
+
+    void FixedUpdate()
+    {
+        transform.Translate(movement);
+    }
+}

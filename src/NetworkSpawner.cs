@@ -1,0 +1,17 @@
+using UnityEngine;
+using Mirror;
+
+public class NetworkSpawner : NetworkBehaviour
+{
+    public GameObject objectToSpawn;
+    public int spawnProbability = 100;
+
+    void Start()
+    {
+        if (Random.Range(0, 100) < spawnProbability)
+        {
+            NetworkServer.Spawn(Instantiate(objectToSpawn, transform.position, transform.rotation));
+        }
+        NetworkServer.Destroy(this.gameObject);
+    }
+}
