@@ -1,0 +1,128 @@
+// Stand-in for Mirror's NetworkManager in host mode (server and local client in one process), written for Carbon's
+// scripts; not Mirror's code. The virtual callbacks have the forms NetworkManagerLobby overrides and calls.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Mirror
+{
+    public class NetworkManager : MonoBehaviour
+    {
+        public static NetworkManager singleton;
+
+        public bool dontDestroyOnLoad = true;
+        public bool autoCreatePlayer = true;
+        public GameObject playerPrefab;
+        public int maxConnections = 4;
+        // Loaded when the host stops, if set (scene name or path).
+        [Scene] public string offlineScene = "";
+
+        // Connections that have a player object.
+        public int numPlayers => NetworkServer.connections.Count(c => c.identity != null);
+
+        public virtual void Awake()
+        {
+            singleton = this;
+            if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
+        }
+
+        public void StartHost()
+        {
+            if (NetworkServer.active) return;
+            NetworkServer.active = true;
+            StartClient();
+        }
+
+        // Connects the local client to the server in this process; with no server running the attempt fails.
+        public void StartClient()
+        {
+            if (NetworkServer.localClientActive) return;
+            var conn = new NetworkConnection(0, isLocal: true);
+            if (!NetworkServer.active)
+            {
+                conn.isConnected = false;
+                OnClientDisconnect(conn);
+                return;
+            }
+            NetworkServer.localClientActive = true;
+            NetworkServer.localConnection = conn;
+            NetworkServer.connections.Add(conn);
+            OnServerConnect(conn);
+            if (conn.isConnected) OnClientConnect(conn);   // OnServerConnect may have refused it
+        }
+
+        public void StopHost()
+        {
+            StopServer();
+            StopClient();
+        }
+
+        public void StopServer()
+        {
+            if (!NetworkServer.active) return;
+            OnStopServer();
+            foreach (NetworkConnection conn in NetworkServer.connections.ToArray()) conn.Disconnect();
+            NetworkServer.Shutdown();
+            LoadOfflineScene();
+        }
+
+        public void StopClient()
+        {
+            if (!NetworkServer.localClientActive) return;
+            NetworkServer.localConnection.Disconnect();
+            LoadOfflineScene();
+        }
+
+        private void LoadOfflineScene()
+        {
+            Scene active = SceneManager.GetActiveScene();
+            if (!string.IsNullOrEmpty(offlineScene) && active.name != offlineScene && active.path != offlineScene)
+                SceneManager.LoadScene(offlineScene);
+        }
+
+        // Tells the (local) client, then loads the scene. Whether objects survive is up to DontDestroyOnLoad.
+        public virtual void ServerChangeScene(string newSceneName)
+        {
+            if (string.IsNullOrEmpty(newSceneName)) return;
+            if (NetworkServer.localClientActive) OnClientChangeScene(newSceneName, SceneOperation.Normal);
+            SceneManager.LoadScene(newSceneName);
+        }
+
+        // ---- callbacks ----
+
+        public virtual void OnServerConnect(NetworkConnection conn) { }
+
+        // The client asks for its player once connected.
+        public virtual void OnClientConnect(NetworkConnection conn)
+        {
+            if (autoCreatePlayer) OnServerAddPlayer(conn);
+        }
+
+        public virtual void OnServerAddPlayer(NetworkConnection conn)
+        {
+            if (playerPrefab == null) return;
+            GameObject player = Instantiate(playerPrefab);
+            player.name = $"{playerPrefab.name} [connId={conn.connectionId}]";
+            NetworkServer.AddPlayerForConnection(conn, player);
+        }
+
+        public virtual void OnServerDisconnect(NetworkConnection conn)
+        {
+            NetworkServer.DestroyPlayerForConnection(conn);
+        }
+
+        public virtual void OnClientDisconnect(NetworkConnection conn)
+        {
+            StopClient();
+        }
+
+        public virtual void OnStopServer() { }
+
+        public virtual void OnClientChangeScene(string newSceneName, SceneOperation sceneOperation)
+        {
+            OnClientChangeScene(newSceneName, sceneOperation, false);
+        }
+
+        public virtual void OnClientChangeScene(string newSceneName, SceneOperation sceneOperation, bool customHandling) { }
+    }
+}

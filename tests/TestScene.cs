@@ -1,0 +1,39 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Builds small scenes for the tests: every test starts from an empty engine.
+public abstract class TestScene : IDisposable
+{
+    protected TestScene() { Driver.Reset(); }
+
+    public void Dispose() { Driver.Reset(); }
+
+    // An inactive object: its scripts get Awake only when Live() makes it active, after the test set their fields,
+    // as a scene's objects arrive with their inspector values.
+    protected static GameObject Obj(string name, float x = 0, float y = 0, Transform parent = null)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.position = new Vector3(x, y, 0);
+        return go;
+    }
+
+    protected static T Live<T>(T component) where T : Component
+    {
+        component.gameObject.SetActive(true);
+        return component;
+    }
+
+    protected static GameObject Ground(float x, float y, float width, float height = 1, int layer = 0)
+    {
+        var go = new GameObject("Ground");
+        go.layer = layer;
+        go.transform.position = new Vector3(x, y, 0);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+        return go;
+    }
+}
