@@ -41,9 +41,9 @@ public class EnemySpawner : MonoBehaviour
             BigShotgunner enemySasquatch = enemyObject.GetComponent<BigShotgunner>();
         }
 
-        if (enemyObject.GetComponent<BillyKFKAi>() != null)
+        if (enemyObject.GetComponent<Billy>() != null)
         {
-            BillyKFKAi enemyBilly = enemyObject.GetComponent<BillyKFKAi>();
+            Billy enemyBilly = enemyObject.GetComponent<Billy>();
             for (int i = 0; i < dynamiteSpots.Count; i++)
             {
             }

@@ -70,6 +70,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) InitSerialized(c);
             Attach(c);
             Activate();
             return c;

@@ -174,6 +174,19 @@ namespace UnityEngine
             return list;
         }
 
+        // As Unity's serializer does, a new script's serialized fields of a [Serializable] class, array or list are never null.
+        internal static void InitSerialized(object target)
+        {
+            foreach (FieldInfo f in CopiedFields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t == typeof(string)) continue;
+                if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t)) f.SetValue(target, Activator.CreateInstance(t, true));
+            }
+        }
+
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in CopiedFields(from.GetType()))

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ParticleSpawner : MonoBehaviour {
+
+	public ParticleSystem[] particles;
+
+	void OnEnable()
+	{
+		foreach (ParticleSystem particle in particles)
+		{
+			particle.Play();
+		}
+	}
+}
