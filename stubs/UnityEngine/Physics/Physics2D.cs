@@ -141,6 +141,8 @@ namespace UnityEngine
                     now.Add(new Contact(a, ra, b, rb, trigger));
                 }
 
+            foreach (Contact c in now) c.Separate();
+
             var before = new HashSet<(int, int, bool)>(contacts.Select(c => c.Key));
             var after = new HashSet<(int, int, bool)>(now.Select(c => c.Key));
             List<Contact> previous = contacts;
@@ -180,6 +182,25 @@ namespace UnityEngine
             }
 
             public (int, int, bool) Key => (a.GetInstanceID(), b.GetInstanceID(), trigger);
+
+            // The only collision response: a dynamic body is pushed out of a solid that is not dynamic (the ground, a
+            // wall) along the shallowest side, and stops moving into it, so that characters can stand and run.
+            public void Separate()
+            {
+                if (trigger || IsDynamic(ra) == IsDynamic(rb)) return;
+                Collider2D mover = IsDynamic(ra) ? a : b, solid = mover == a ? b : a;
+                Rigidbody2D body = mover == a ? ra : rb;
+                mover.GetBox(out Vector2 amin, out Vector2 amax);
+                solid.GetBox(out Vector2 bmin, out Vector2 bmax);
+                float left = amax.x - bmin.x, right = bmax.x - amin.x, down = amax.y - bmin.y, up = bmax.y - amin.y;
+                float least = Math.Min(Math.Min(left, right), Math.Min(down, up));
+                Vector3 p = body.transform.position;
+                if (least == up) { p.y += up; if (body.velocity.y < 0) body.velocity.y = 0; }
+                else if (least == down) { p.y -= down; if (body.velocity.y > 0) body.velocity.y = 0; }
+                else if (least == left) { p.x -= left; if (body.velocity.x > 0) body.velocity.x = 0; }
+                else { p.x += right; if (body.velocity.x < 0) body.velocity.x = 0; }
+                body.transform.position = p;
+            }
 
             public void Send(string phase)
             {
