@@ -1,5 +1,7 @@
 using System;
+using Mirror;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -7,9 +9,39 @@ using Xunit;
 // Builds small scenes for the tests: every test starts from an empty engine.
 public abstract class TestScene : IDisposable
 {
-    protected TestScene() { Driver.Reset(); }
+    static bool hooked;
 
-    public void Dispose() { Driver.Reset(); }
+    protected TestScene()
+    {
+        Clear();
+        if (hooked) return;
+        hooked = true;
+        SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Level1") Scenes.Level1(); };
+    }
+
+    public void Dispose() { Clear(); }
+
+    static void Clear()
+    {
+        NetworkServer.Shutdown();
+        GamePad.Reset();
+        Driver.Reset();
+    }
+
+    // Level1 as the lobby opens it: the host running and one keyboard player spawned by NetworkManagerLobby.SpawnPlayers.
+    protected static GameObject StartLevel1()
+    {
+        SceneManager.LoadScene("MultiplayerRoom");
+        Driver.Step();
+        Scenes.Lobby();
+        Driver.Step();
+        ControllerCreator.instance.CreateKeyboard();
+        NetworkManagerLobby.instance.StartHost();
+        Driver.Step();
+        NetworkManagerLobby.instance.StartGame(0);
+        Driver.Steps(3);
+        return GameObject.FindGameObjectWithTag("Player");
+    }
 
     // An inactive object: its scripts get Awake only when Live() makes it active, after the test set their fields,
     // as a scene's objects arrive with their inspector values.
