@@ -85,7 +85,7 @@ public class MunitionsMarketTutorial : MonoBehaviour
             return;
         }
 
-        if (PlayerStats.instance.Weapon1.gameObject.name == "GrenadeLauncher")
+        if (PlayerStatsTutorial.instance.Weapon1.gameObject.name == "GrenadeLauncher")
         {
             List<GameObject> cards = new List<GameObject>();
             cards.AddRange(grenadeLauncherCards);
@@ -102,7 +102,7 @@ public class MunitionsMarketTutorial : MonoBehaviour
             return;
         }
 
-        if (PlayerStats.instance.Weapon1.gameObject.name == "RPG")
+        if (PlayerStatsTutorial.instance.Weapon1.gameObject.name == "RPG")
         {
             List<GameObject> cards = new List<GameObject>();
             cards.AddRange(RPGCards);
@@ -119,7 +119,7 @@ public class MunitionsMarketTutorial : MonoBehaviour
             return;
         }
 
-        if (PlayerStats.instance.Weapon1.gameObject.name == "Shotgun")
+        if (PlayerStatsTutorial.instance.Weapon1.gameObject.name == "Shotgun")
         {
             List<GameObject> cards = new List<GameObject>();
             cards.AddRange(shotgunCards);
@@ -136,7 +136,7 @@ public class MunitionsMarketTutorial : MonoBehaviour
             return;
         }
 
-        if (PlayerStats.instance.Weapon1.gameObject.name == "ThrowingKnife")
+        if (PlayerStatsTutorial.instance.Weapon1.gameObject.name == "ThrowingKnife")
         {
             List<GameObject> cards = new List<GameObject>();
             cards.AddRange(throwingKnifeCards);
@@ -153,7 +153,7 @@ public class MunitionsMarketTutorial : MonoBehaviour
             return;
         }
 
-        if (PlayerStats.instance.Weapon1.gameObject.name == "Tommygun")
+        if (PlayerStatsTutorial.instance.Weapon1.gameObject.name == "Tommygun")
         {
             List<GameObject> cards = new List<GameObject>();
             cards.AddRange(tommygunCards);
@@ -170,7 +170,7 @@ public class MunitionsMarketTutorial : MonoBehaviour
             return;
         }
 
-        if (PlayerStats.instance.Weapon1.gameObject.name == "QiBlaster")
+        if (PlayerStatsTutorial.instance.Weapon1.gameObject.name == "QiBlaster")
         {
             List<GameObject> cards = new List<GameObject>();
             cards.AddRange(qiBlasterCards);
@@ -187,7 +187,7 @@ public class MunitionsMarketTutorial : MonoBehaviour
             return;
         }
 
-        if (PlayerStats.instance.Weapon1.gameObject.name == "Winchester")
+        if (PlayerStatsTutorial.instance.Weapon1.gameObject.name == "Winchester")
         {
             List<GameObject> cards = new List<GameObject>();
             cards.AddRange(winchesterCards);

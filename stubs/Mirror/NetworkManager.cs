@@ -51,6 +51,18 @@ namespace Mirror
             if (conn.isConnected) OnClientConnect(conn);   // OnServerConnect may have refused it
         }
 
+        // Driver API (stand-in's own, for tests): a client on another machine joins the running server and asks for its
+        // player; Disconnect() on the connection it returns is that client leaving.
+        public NetworkConnection ConnectRemoteClient()
+        {
+            if (!NetworkServer.active) return null;
+            var conn = new NetworkConnection(NetworkServer.connections.Select(c => c.connectionId).DefaultIfEmpty(0).Max() + 1, isLocal: false);
+            NetworkServer.connections.Add(conn);
+            OnServerConnect(conn);
+            if (conn.isConnected && autoCreatePlayer) OnServerAddPlayer(conn);
+            return conn;
+        }
+
         public void StopHost()
         {
             StopServer();

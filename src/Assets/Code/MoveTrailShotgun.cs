@@ -159,6 +159,11 @@ public class MoveTrailShotgun : MonoBehaviour
             GameObject p8 = Instantiate(miniBullets, transform.position + new Vector3(miniBulletOffset / 2, -miniBulletOffset / 2, 0), Quaternion.Euler(0, 0, 315));
             p8.GetComponent<MoveTrail>().dmgModifier = dmgModifier * miniBulletDMGModifier;
 
+            foreach (GameObject p in new[] { p1, p2, p3, p4, p5, p6, p7, p8 })
+            {
+                p.GetComponent<MoveTrail>().stats = PlayerStats.instance;
+                p.GetComponent<MoveTrail>().local = true;
+            }
 
         }
         Destroy(gameObject);

@@ -21,6 +21,7 @@ public class BackgroundTutorial : MonoBehaviour
     public bool bossLevel;
 
     private void Start() {
+        cam2d = GameObject.Find("Camera").GetComponent<Camera2DFollow>();
         GameMasterTutorial gm = GameMasterTutorial.gm;
 
         gm.timeOfDay++;

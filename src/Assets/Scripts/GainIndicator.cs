@@ -10,7 +10,7 @@ public class GainIndicator : MonoBehaviour
     void Start()
     {
         //set references
-        playerStats = GameObject.FindGameObjectWithTag("_GM").GetComponent<PlayerStats>();
+        playerStats = PlayerStats.instance;
 
         //increase player qi
         playerStats.increaseQi(qiGain, "gain indicator");

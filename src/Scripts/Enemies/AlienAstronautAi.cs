@@ -146,7 +146,7 @@ public class AlienAstronautAi : NetworkBehaviour
 
     void Attack(Vector2 throwSpot)
     {
-        int choose = Random.Range(0, 1);
+        int choose = Random.Range(0, 2);
 
         if (choose == 0)
         {

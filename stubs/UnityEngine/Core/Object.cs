@@ -174,14 +174,15 @@ namespace UnityEngine
             return list;
         }
 
-        // As Unity's serializer does, a new script's serialized fields of a [Serializable] class, array or list are never null.
+        // As Unity's serializer does, a new script's serialized strings, [Serializable] classes, arrays and lists are never null.
         internal static void InitSerialized(object target)
         {
             foreach (FieldInfo f in CopiedFields(target.GetType()))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t == typeof(string)) continue;
-                if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t)) continue;
+                if (t == typeof(string)) f.SetValue(target, "");
+                else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
                 else if (t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t)) f.SetValue(target, Activator.CreateInstance(t, true));
             }

@@ -533,6 +533,7 @@ public class A49ProceduralLevelMaker : NetworkBehaviour
                     shript.upgrades = true;
                     xZone = (int)shop1.transform.Find("EndSpot").position.x + incrementPerZone;
                     accordionCam.hijackCamera = false;
+                    StartCoroutine(MakeBossZone());
                 }
                 else if (firstTier3Spawned == true && secondTier3Spawned == false)
                 {

@@ -318,6 +318,18 @@ public class BullKingBossAi : NetworkBehaviour
         StartCoroutine("BonkedHead");
     }
 
+    IEnumerator BonkedHead()
+    {
+        walking = false;
+        anim.SetBool("Bonked", true);
+        headDamObj.dmgEnemy(bonkHeadDamage);
+        yield return new WaitForSeconds(bonkTime);
+
+        anim.SetBool("Bonked", false);
+        yield return new WaitForSeconds(bonkRecoverTime);
+        walking = true;
+    }
+
     public void SloshSound()
     {
         audioManager.PlaySound("WaterSlosh");

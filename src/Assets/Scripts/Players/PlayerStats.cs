@@ -189,6 +189,12 @@ public class PlayerStats : NetworkBehaviour
 
         resources.qiCount.text = qi.ToString();
         playerAnim.SetFloat("moveSpeed", movementSpeed);
+
+        // the hearts show the health left
+        for (int j = 0; j < heartParent.childCount; j++)
+        {
+            heartParent.GetChild(j).GetComponent<Animator>().SetBool("HeartFull", j < curHealth);
+        }
     }
 
     public void SpawnHearts(int i)
