@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Physics2D (queries, the layer-collision matrix and a plain step that moves bodies and sends
-// trigger/collision messages, with no collision response), written for Carbon's scripts; not Unity's code.
+// trigger/collision messages, pushing a dynamic body out of solid ground), written for Carbon's scripts; not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;

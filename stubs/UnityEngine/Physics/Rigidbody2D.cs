@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Rigidbody2D and its enums, written for Carbon's scripts; not Unity's code.
-// A body only integrates its velocity (plus gravity and forces when dynamic) in Physics2D.Simulate; nothing pushes back.
+// A body integrates its velocity (plus gravity and forces when dynamic) in Physics2D.Simulate, which only pushes a
+// dynamic body back out of a solid that is not dynamic.
 using System;
 
 namespace UnityEngine
