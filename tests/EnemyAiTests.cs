@@ -592,8 +592,8 @@ public class EnemyAiTests : EnemyScene
         Assert.Equal(1, sas.playersInRange);
         Assert.InRange(sas.transform.position.x, 14.5f, 15.5f);
         Rigidbody2D first = GameObject.FindGameObjectWithTag("Shell").GetComponent<Rigidbody2D>();
-        while (first.position.x < 20) Driver.Step();
-        Assert.InRange(first.position.y, 1.2f, 1.8f);
+        while (first.transform.position.x < 20) Driver.Step();
+        Assert.InRange(first.transform.position.y, 1.2f, 1.8f);
         Driver.Run(3f);
         Assert.Equal(3, Count("Shell"));
         Assert.All(GameObject.FindGameObjectsWithTag("Shell"), s => Assert.Equal(30, s.GetComponent<Rigidbody2D>().velocity.x, 2));

@@ -10,12 +10,7 @@ namespace Mirror
     {
         public static NetworkManager singleton;
 
-        public bool dontDestroyOnLoad = true;
-        public bool autoCreatePlayer = true;
-        public GameObject playerPrefab;
         public int maxConnections = 4;
-        // Loaded when the host stops, if set (scene name or path).
-        [Scene] public string offlineScene = "";
 
         // Connections that have a player object.
         public int numPlayers => NetworkServer.connections.Count(c => c.identity != null);
@@ -23,7 +18,7 @@ namespace Mirror
         public virtual void Awake()
         {
             singleton = this;
-            if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
+            DontDestroyOnLoad(gameObject);
         }
 
         public void StartHost()
@@ -59,7 +54,7 @@ namespace Mirror
             var conn = new NetworkConnection(NetworkServer.connections.Select(c => c.connectionId).DefaultIfEmpty(0).Max() + 1, isLocal: false);
             NetworkServer.connections.Add(conn);
             OnServerConnect(conn);
-            if (conn.isConnected && autoCreatePlayer) OnServerAddPlayer(conn);
+            if (conn.isConnected) OnServerAddPlayer(conn);
             return conn;
         }
 
@@ -75,21 +70,12 @@ namespace Mirror
             OnStopServer();
             foreach (NetworkConnection conn in NetworkServer.connections.ToArray()) conn.Disconnect();
             NetworkServer.Shutdown();
-            LoadOfflineScene();
         }
 
         public void StopClient()
         {
             if (!NetworkServer.localClientActive) return;
             NetworkServer.localConnection.Disconnect();
-            LoadOfflineScene();
-        }
-
-        private void LoadOfflineScene()
-        {
-            Scene active = SceneManager.GetActiveScene();
-            if (!string.IsNullOrEmpty(offlineScene) && active.name != offlineScene && active.path != offlineScene)
-                SceneManager.LoadScene(offlineScene);
         }
 
         // Tells the (local) client, then loads the scene. Whether objects survive is up to DontDestroyOnLoad.
@@ -107,16 +93,10 @@ namespace Mirror
         // The client asks for its player once connected.
         public virtual void OnClientConnect(NetworkConnection conn)
         {
-            if (autoCreatePlayer) OnServerAddPlayer(conn);
+            OnServerAddPlayer(conn);
         }
 
-        public virtual void OnServerAddPlayer(NetworkConnection conn)
-        {
-            if (playerPrefab == null) return;
-            GameObject player = Instantiate(playerPrefab);
-            player.name = $"{playerPrefab.name} [connId={conn.connectionId}]";
-            NetworkServer.AddPlayerForConnection(conn, player);
-        }
+        public virtual void OnServerAddPlayer(NetworkConnection conn) { }
 
         public virtual void OnServerDisconnect(NetworkConnection conn)
         {

@@ -71,8 +71,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { Driver.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { Driver.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopAllCoroutines() { Driver.StopCoroutines(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

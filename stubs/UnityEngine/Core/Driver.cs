@@ -95,7 +95,7 @@ namespace UnityEngine
         // A GameObject kept out of the scene, as a prefab asset is: no messages, not found; Instantiate makes live copies.
         public static GameObject Prefab(string name)
         {
-            return new GameObject(name, true) { isPrefab = true };
+            return new GameObject(name) { isPrefab = true };
         }
 
         public static void Press(KeyCode key) { held.Add(key); }
@@ -360,9 +360,7 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return !Driver.Held(key) && Driver.HeldBefore(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static bool GetButton(string name) { return Driver.Button(name); }
-        public static bool GetButtonDown(string name) { return Driver.Button(name) && !Driver.ButtonBefore(name); }
         public static bool GetButtonUp(string name) { return !Driver.Button(name) && Driver.ButtonBefore(name); }
         public static string[] GetJoystickNames() { return (string[])Driver.joystickNames.Clone(); }
     }
@@ -386,7 +384,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public string path { get; internal set; }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -400,8 +397,6 @@ namespace UnityEngine.SceneManagement
 
         // As in Unity, the load completes at the end of the current frame.
         public static void LoadScene(string sceneName) { Driver.pendingScene = sceneName; }
-
-        public static void LoadScene(int sceneBuildIndex) { Driver.pendingScene = "Scene" + sceneBuildIndex; }
 
         internal static void SetActive(string sceneName)
         {

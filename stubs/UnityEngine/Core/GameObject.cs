@@ -18,14 +18,7 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type type in components) AddComponent(type);
-        }
-
-        internal GameObject(string name, bool register)
+        public GameObject(string name)
         {
             this.name = name;
             ownTransform = new Transform();

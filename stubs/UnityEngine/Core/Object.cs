@@ -127,7 +127,7 @@ namespace UnityEngine
 
         static GameObject CopyObjects(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name, true);
+            var copy = new GameObject(source.name);
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.activeSelfRaw = source.activeSelf;

@@ -88,15 +88,8 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationRaw.eulerAngles; }
-            set { localRotationRaw = Quaternion.Euler(value); }
-        }
-
         public Vector3 right { get { return rotation * new Vector3(1, 0, 0); } }
         public Vector3 up { get { return rotation * new Vector3(0, 1, 0); } }
-        public Vector3 forward { get { return rotation * new Vector3(0, 0, 1); } }
 
         public Vector3 TransformPoint(Vector3 local)
         {
@@ -111,16 +104,12 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
         static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
             position += relativeTo == Space.Self ? rotation * translation : translation;
         }
-
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingOrder { get; set; }
     }
 
     public class SpriteRenderer : Renderer
@@ -21,7 +20,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public struct Resolution

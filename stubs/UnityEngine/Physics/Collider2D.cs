@@ -88,24 +88,6 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        // Layer names; the numbers other than Unity's built-in ones are those Carbon's scripts use.
-        static readonly string[] names = new string[32];
-
-        static LayerMask()
-        {
-            names[0] = "Default";
-            names[1] = "TransparentFX";
-            names[2] = "Ignore Raycast";
-            names[4] = "Water";
-            names[5] = "UI";
-            names[8] = "Player";
-            names[11] = "Enemies";
-            names[15] = "PlayerDropping";
-            names[16] = "Bullets";
-            names[20] = "PlayerDashing";
-            names[26] = "WallSpikes";
-        }
-
         int mask;
 
         public int value
@@ -116,21 +98,5 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int value) { return new LayerMask { mask = value }; }
-
-        public static int NameToLayer(string layerName)
-        {
-            return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int result = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0) result |= 1 << layer;
-            }
-            return result;
-        }
     }
 }

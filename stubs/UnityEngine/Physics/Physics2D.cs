@@ -57,12 +57,7 @@ namespace UnityEngine
             return Cast(origin, half, direction, distance, layerMask).FirstOrDefault();
         }
 
-        static bool InWorld(Collider2D c)
-        {
-            if (!c.enabled) return false;
-            Rigidbody2D body = c.attachedRigidbody;
-            return body == null || body.simulated;
-        }
+        static bool InWorld(Collider2D c) { return c.enabled; }
 
         static IEnumerable<Collider2D> Colliders(int layerMask)
         {
