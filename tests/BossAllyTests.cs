@@ -5,15 +5,10 @@ using UnityEngine.UI;
 using Xunit;
 
 // Issue 9: the Bull King, the beam robot, the sasquatches, the bee hive, the cowboy ghost and the spirit horse.
-public class BossAllyTests : TestScene, System.IDisposable
+public class BossAllyTests : TestScene
 {
     // Every job here runs clean: no script throws.
-    void System.IDisposable.Dispose()
-    {
-        var errors = Driver.Errors.ToArray();
-        Dispose();
-        Assert.Empty(errors);
-    }
+    public BossAllyTests() { scriptsRunClean = true; }
 
     static readonly LayerMask GroundOnly = 1 << Scenes.GroundLayer;
     static readonly LayerMask SeesPlayers = (1 << Scenes.GroundLayer) | (1 << 8);

@@ -6,11 +6,9 @@ using Xunit;
 using static WeaponTests;
 
 // The enemies' weapons, the level's hazards and targeting (issue 7, jobs 7 and 8).
-public class HazardTests : TestScene, IDisposable
+public class HazardTests : TestScene
 {
-    public HazardTests() { Spawned.all.Clear(); }
-
-    public new void Dispose() { Exception[] errors = Driver.Errors.ToArray(); base.Dispose(); Assert.Empty(errors); }
+    public HazardTests() { Spawned.all.Clear(); scriptsRunClean = true; }
 
     const int PlayerMask = 1 << 8, GroundMask = 1 << Scenes.GroundLayer;
 

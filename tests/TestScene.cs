@@ -19,7 +19,15 @@ public abstract class TestScene : IDisposable
         SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Level1") Scenes.Level1(); };
     }
 
-    public void Dispose() { Clear(); }
+    // Set by the classes whose jobs all run clean: their tests also fail when a script threw.
+    protected bool scriptsRunClean;
+
+    public void Dispose()
+    {
+        Exception[] errors = Driver.Errors.ToArray();
+        Clear();
+        if (scriptsRunClean) Assert.Empty(errors);
+    }
 
     static void Clear()
     {

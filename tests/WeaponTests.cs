@@ -9,12 +9,10 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // The player's weapons (issue 7, jobs 1-6): guns, bullets, explosives, beams and the tutorial's weapons.
-public class WeaponTests : TestScene, IDisposable
+public class WeaponTests : TestScene
 {
-    public WeaponTests() { Spawned.all.Clear(); }
-
     // Every test runs clean: no script threw.
-    public new void Dispose() { Exception[] errors = Driver.Errors.ToArray(); base.Dispose(); Assert.Empty(errors); }
+    public WeaponTests() { Spawned.all.Clear(); scriptsRunClean = true; }
 
     internal static Vector3 V(float x, float y) { return new Vector3(x, y, 0); }
     internal static void Run(float seconds) { Driver.Run(seconds); }
@@ -358,7 +356,7 @@ public class WeaponTests : TestScene, IDisposable
         Enemy enemy = Live(Scenes.Enemy(6, 1.5f));
         var shooter = Obj("TestShooter", 6, 9).AddComponent<TestShooter>();
         var bullet = Projectile<TestBullet>("TestBullet");
-        bullet.headshotDmg = 30; bullet.soundToEnd = "";
+        bullet.headshotDmg = 30;
         shooter.testBulletPrefab = Mark(bullet.gameObject);
         Live(shooter);
         Driver.mousePosition = V(Screen.width / 2f, Screen.height / 2f) + enemy.transform.Find("Graphic/Head Hitbox").position * (Screen.height / 10f);
@@ -384,7 +382,7 @@ public class WeaponTests : TestScene, IDisposable
                 return laser.gameObject;
             default:
                 var test = Projectile<TestBullet>(kind);
-                test.bodyDmg = 7; test.headshotDmg = 14; test.soundToEnd = "";
+                test.bodyDmg = 7; test.headshotDmg = 14;
                 return test.gameObject;
         }
     }
