@@ -8,7 +8,7 @@ public static class Program
     static int Main()
     {
         Driver.Reset("MultiplayerRoom");
-        SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Level1") Scenes.Level1(); };
+        SceneManager.sceneLoaded += Scenes.Loaded;
         Scenes.Lobby();
         Driver.Run(0.5f);
 

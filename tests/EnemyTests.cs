@@ -282,9 +282,6 @@ public class EnemyTests : EnemyScene
     public void AnEnemyHazardHurtsOrDrownsThePlayer(bool trigger, bool drown)
     {
         GameObject player = StartLevel1();
-        GameObject respawner = Driver.Prefab("WaterRespawner");
-        respawner.AddComponent<WaterRespawner>();
-        Scenes.Set(player.GetComponent<Player>(), "waterRespawner", respawner);
         var stats = player.GetComponent<PlayerStats>();
         var hazard = new GameObject("Hazard");
         hazard.transform.position = player.transform.position + new Vector3(0.8f, 0, 0);

@@ -32,7 +32,6 @@ public class GameFlowTests : TestScene
     {
         SceneManager.LoadScene("MultiplayerRoom");
         Driver.Step();
-        Scenes.Lobby();
         Driver.Step();
         Tap(KeyCode.Return);
         foreach (PlayerIndex pad in pads) Pad(CButton.A, pad);
@@ -77,7 +76,6 @@ public class GameFlowTests : TestScene
     {
         SceneManager.LoadScene("MultiplayerRoom");
         Driver.Step();
-        Scenes.Lobby();
         Set(Lobby, "minPlayers", 2);
         Lobby.StartHost();
         Driver.Step();
@@ -238,9 +236,10 @@ public class GameFlowTests : TestScene
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void GameOverCountsDownAndTheHostGoesBackToTheLobby(bool victory)
+    public void GameOverCountsDownAndTheHostGoesBackToTheLobbyForASecondGame(bool victory)
     {
         StartLevel1();
+        NetworkManagerLobby firstLobby = Lobby;
         var ui = GameOverUI.AddComponent<GameOverUI>();
         ui.returnLobbyCounterText = GameOverUI.AddComponent<Text>();
         ui.victory = victory;
@@ -252,16 +251,25 @@ public class GameFlowTests : TestScene
         Assert.True(NetworkServer.active);
         Driver.Run(3.6f);
         Assert.False(NetworkServer.active);
+        Assert.Equal("MultiplayerRoom", Scene);
+        Driver.Step();
+        Assert.True(firstLobby == null && GameMaster.gm == null && GameObject.FindGameObjectWithTag("Player") == null);
+
+        Tap(KeyCode.Return);
+        Tap(KeyCode.Return);
+        PlayerStats[] players = StartGame(Lobby.RoomPlayers.Single());
+        Assert.Equal("Level1", Scene);
+        Assert.True(players.Single().isLocalPlayer);
         Assert.Empty(Driver.Errors);
     }
 
     [Theory]
-    [InlineData("Level2")]
-    [InlineData("Level1")]
+    [InlineData("MultiplayerRoom")]
     [InlineData("MainMenu")]
-    public void SceneLoaderLoadsTheNextLevelOrGoesBackToTheLobbyOrTheMainMenu(string scene)
+    public void SceneLoaderGoesBackToTheLobbyOrTheMainMenu(string scene)
     {
         StartLevel1();
+        NetworkManagerLobby firstLobby = Lobby;
         SceneLoader loader = SceneLoader.instance;
         GameObject hud = GameObject.Find("UIOverlay");
         loader.objectsToDestroy = new[] { hud };
@@ -273,14 +281,30 @@ public class GameFlowTests : TestScene
         Assert.True(loader.loadingScreen.activeSelf && loader.slider.value == 0.5f);
         AudioSource music = Source("WildWestChineseSong");
         Music();
-        if (scene == "Level2") loader.LoadNextLevel();
-        else if (scene == "Level1") loader.BackToLobby();
+        if (scene == "MultiplayerRoom") loader.BackToLobby();
         else loader.BackToMainMenu();
         Driver.Step();
         Assert.Equal(scene, Scene);
-        Assert.True(!music.isPlaying && hud == null && loader == null);
-        Assert.Equal(scene == "Level2", NetworkServer.active);
+        Assert.True(!music.isPlaying && hud == null && loader == null && !NetworkServer.active);
         Assert.Equal(scene == "MainMenu", AudioManager.instance == null);
+        Driver.Step();
+        if (scene == "MultiplayerRoom") Assert.True(firstLobby == null && Lobby != null && ControllerCreator.instance != null);
+    }
+
+    [Fact]
+    public void LoadNextLevelCarriesThePlayersIntoLevel2WhereTheRespawnerPlacesThem()
+    {
+        PlayerStats[] players = CouchLevel1();
+        players[1].LoseHealth(3);
+        Music();
+        SceneLoader.instance.LoadNextLevel();
+        Driver.Steps(2);
+        Assert.Equal("Level2", Scene);
+        Assert.False(MusicOn);
+        Assert.Equal(2, GameMaster.gm.level);
+        Assert.All(players, p => Assert.True(p != null && p.alive && p.gameObject.activeSelf && p.transform.position.x == 30));
+        Assert.True(NetworkServer.active);
+        Assert.Empty(Driver.Errors);
     }
 
     [Fact]

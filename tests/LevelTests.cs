@@ -286,7 +286,6 @@ public class LevelTests : TestScene
     {
         SceneManager.LoadScene("MultiplayerRoom");
         Driver.Step();
-        Scenes.Lobby();
         var room = Obj("RoomPlayer").AddComponent<NetworkRoomPlayerLobby>();
         room.startGameButton = Scenes.Add<Button>(Scenes.Child(room.gameObject, "Start"));
         Live(room);

@@ -16,7 +16,8 @@ public abstract class TestScene : IDisposable
         Clear();
         if (hooked) return;
         hooked = true;
-        SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Level1") Scenes.Level1(); };
+        SceneManager.sceneLoaded += Scenes.Loaded;
+        SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Level2") Level2(); };
     }
 
     // Set by the classes whose jobs all run clean: their tests also fail when a script threw.
@@ -41,7 +42,6 @@ public abstract class TestScene : IDisposable
     {
         SceneManager.LoadScene("MultiplayerRoom");
         Driver.Step();
-        Scenes.Lobby();
         Driver.Step();
         ControllerCreator.instance.CreateKeyboard();
         NetworkManagerLobby.instance.StartHost();
@@ -49,6 +49,17 @@ public abstract class TestScene : IDisposable
         NetworkManagerLobby.instance.StartGame(0);
         Driver.Steps(3);
         return GameObject.FindGameObjectWithTag("Player");
+    }
+
+    // Level2 as SceneLoader.LoadNextLevel opens it: a camera, ground, its spawn point and the Respawner that places
+    // the players carried over.
+    static void Level2()
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        Ground(20, 0, 60, 1, Scenes.GroundLayer);
+        var spawns = new GameObject("SpawnPoints");
+        Obj("SpawnPoint_0", 30, 1.5f, spawns.transform).SetActive(true);
+        new GameObject("Respawner").AddComponent<Respawner>();
     }
 
     // An inactive object: its scripts get Awake only when Live() makes it active, after the test set their fields,

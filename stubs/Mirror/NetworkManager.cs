@@ -11,6 +11,8 @@ namespace Mirror
         public static NetworkManager singleton;
 
         public int maxConnections = 4;
+        // Loaded when the host, server or client stops, if set (a scene path, as a [Scene] field holds it).
+        [Scene] public string offlineScene = "";
 
         // Connections that have a player object.
         public int numPlayers => NetworkServer.connections.Count(c => c.identity != null);
@@ -70,12 +72,21 @@ namespace Mirror
             OnStopServer();
             foreach (NetworkConnection conn in NetworkServer.connections.ToArray()) conn.Disconnect();
             NetworkServer.Shutdown();
+            LoadOfflineScene();
         }
 
         public void StopClient()
         {
             if (!NetworkServer.localClientActive) return;
             NetworkServer.localConnection.Disconnect();
+            LoadOfflineScene();
+        }
+
+        void LoadOfflineScene()
+        {
+            Scene active = SceneManager.GetActiveScene();
+            if (!string.IsNullOrEmpty(offlineScene) && active.path != offlineScene && active.name != offlineScene)
+                SceneManager.LoadScene(offlineScene);
         }
 
         // Tells the (local) client, then loads the scene. Whether objects survive is up to DontDestroyOnLoad.
