@@ -258,7 +258,7 @@ public class GameMaster : MonoBehaviour
     {
         foreach (PlayerStats playerFriend in allPlayerStats)
         {
-            playerFriend.GetComponent<PlayerSetup>().RespawnPlayer();
+            playerFriend.GetComponent<PlayerSetup>().RespawnPlayer(false);
         }
     }
 }

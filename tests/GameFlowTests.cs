@@ -179,7 +179,7 @@ public class GameFlowTests : TestScene
     }
 
     [Fact]
-    public void HealAllPlayersFullBringsThePlayersBackAndTheGameIsOverOnceNoneIsAlive()
+    public void HealAllPlayersFullRevivesTheDeadWhereTheyLastLandedAndTheGameIsOverOnceNoneIsAlive()
     {
         PlayerStats[] players = CouchLevel1();
         players[0].LoseHealth(3);
@@ -188,9 +188,11 @@ public class GameFlowTests : TestScene
         Driver.Step();
         Assert.False(players[0].gameObject.activeSelf || GameOverUI.activeSelf);
         Assert.NotNull(GameObject.Find("PlayerDeath(Clone)"));
+        players[0].GetComponent<PlatformerCharacter2D>().lastLandPosition = new Vector2(8, 1.5f);
         GameMaster.gm.HealAllPlayersFull();
         Driver.Step();
-        Assert.All(players, p => Assert.True(p.alive && p.gameObject.activeSelf && p.curHealth == 3 && p.transform.position.x == 0));
+        Assert.All(players, p => Assert.True(p.alive && p.gameObject.activeSelf && p.curHealth == 3));
+        Assert.Equal(new[] { 8f, 20f }, players.Select(p => p.transform.position.x));
 
         foreach (PlayerStats p in players) p.LoseHealth(3);
         Driver.Step();

@@ -468,26 +468,35 @@ public class LevelTests : TestScene
     }
 
     [Fact]
-    public void ZoneMoverSendsTheCameraOnToAShopThatHeals()
+    public void ZoneMoverSendsTheCameraOnOneZoneEachTimeThePlayerReachesItAndAShopHealsWhereThePlayerStands()
     {
         GameObject player = StartLevel1();
         Cards();
         var stats = player.GetComponent<PlayerStats>();
         stats.curHealth = 1;
         PublicCamera cam = Camera<PublicCamera>(0, 5);
-        (cam.cameraSpots, cam.panSpeed) = (new List<Transform> { Shop(6) }, 0.5f);
+        (cam.cameraSpots, cam.panSpeed) = (new List<Transform> { Shop(6), Spot(12), Spot(18) }, 0.5f);
         cam.cameraSpots[0].gameObject.AddComponent<SoundsToEnable>().zapper = true;
         AudioSource zapper = Source(cam, "zapperSound");
-        ZoneMover mover = Live(Mover(cam, player.transform.position));
+        ZoneMover mover = Mover(cam, new Vector3(4, 1.5f, 0));
+        mover.transform.SetParent(cam.transform);
+        Live(mover);
         Live(cam);
+        Driver.Run(0.1f);
+        Assert.Equal(-1, cam.cameraTarget);
 
+        player.transform.position = new Vector3(4, 1.5f, 0);
         Driver.Run(0.1f);
         Assert.Equal((false, 0, true, 2), (mover.gameObject.activeSelf, cam.cameraTarget, cam.panning, cam.shopCount));
         Assert.Equal(11, X("WeaponCard"));
-        Assert.Equal(stats.maxHealth, stats.curHealth);
+        Assert.Equal((stats.maxHealth, 4f), (stats.curHealth, player.transform.position.x));
         Assert.True(cam.zapper && zapper.isPlaying);
-        Driver.Run(0.3f);
-        Assert.Equal((6f, false, true), (cam.transform.position.x, cam.panning, mover.gameObject.activeSelf));
+        Driver.Run(1.5f);
+        Assert.Equal((6f, false, true, 0), (cam.transform.position.x, cam.panning, mover.gameObject.activeSelf, cam.cameraTarget));
+
+        player.transform.position = new Vector3(10, 1.5f, 0);
+        Driver.Run(0.1f);
+        Assert.Equal(1, cam.cameraTarget);
         Assert.Empty(Driver.Errors);
     }
 

@@ -153,10 +153,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        // Sends a Unity message (such as "OnTriggerEnter2D") to every script on this object, as the engine does.
-        internal void Dispatch(string message, object arg = null)
+        // Sends a Unity message (such as "OnTriggerEnter2D") to every script on this object, as the engine does; to an
+        // inactive object only when asked (the exits of a collider switched off).
+        internal void Dispatch(string message, object arg = null, bool evenInactive = false)
         {
-            if (!IsLive || !activeInHierarchy) return;
+            if (!IsLive || !evenInactive && !activeInHierarchy) return;
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !c.destroyed) Driver.Call(mb, message, arg);
         }
@@ -184,6 +185,7 @@ namespace UnityEngine
                 {
                     c.enabledCalled = false;
                     if (c is MonoBehaviour mb) Driver.Call(mb, "OnDisable", null);
+                    if (c is Collider2D collider) Physics2D.EndContacts(collider);
                 }
                 if (!live && c is MonoBehaviour owner) Driver.StopCoroutines(owner, null);
             }

@@ -142,9 +142,18 @@ namespace UnityEngine
             var after = new HashSet<(int, int, bool)>(now.Select(c => c.Key));
             List<Contact> previous = contacts;
             contacts = now;
-            foreach (Contact c in now) c.Send(before.Contains(c.Key) ? "Stay" : "Enter");
+            foreach (Contact c in now.ToArray())
+                if (contacts.Contains(c)) c.Send(before.Contains(c.Key) ? "Stay" : "Enter");
             foreach (Contact c in previous)
                 if (!after.Contains(c.Key)) c.Send("Exit");
+        }
+
+        // A collider disabled, or on an object deactivated, ends its contacts at once with the Exit message to both
+        // sides, its own inactive side too (Unity's callbacksOnDisable, on by default).
+        internal static void EndContacts(Collider2D collider)
+        {
+            foreach (Contact c in contacts.ToArray())
+                if (c.Has(collider) && contacts.Remove(c)) c.Send("Exit", true);
         }
 
         static bool Moves(Rigidbody2D body) { return body != null && body.bodyType != RigidbodyType2D.Static; }
@@ -178,6 +187,8 @@ namespace UnityEngine
 
             public (int, int, bool) Key => (a.GetInstanceID(), b.GetInstanceID(), trigger);
 
+            public bool Has(Collider2D collider) { return a == (object)collider || b == (object)collider; }
+
             // The only collision response: a dynamic body is pushed out of a solid that is not dynamic (the ground, a
             // wall) along the shallowest side, and stops moving into it, so that characters can stand and run.
             public void Separate()
@@ -197,20 +208,20 @@ namespace UnityEngine
                 body.transform.position = p;
             }
 
-            public void Send(string phase)
+            public void Send(string phase, bool evenInactive = false)
             {
                 string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
-                Tell(a, ra, b, rb, message);
-                Tell(b, rb, a, ra, message);
+                Tell(a, ra, b, rb, message, evenInactive);
+                Tell(b, rb, a, ra, message, evenInactive);
             }
 
             // Each side hears about the other, on the collider's object and on its body's object when that differs.
-            void Tell(Collider2D self, Rigidbody2D selfBody, Collider2D other, Rigidbody2D otherBody, string message)
+            void Tell(Collider2D self, Rigidbody2D selfBody, Collider2D other, Rigidbody2D otherBody, string message, bool evenInactive)
             {
                 object arg = trigger ? other : new Collision2D(other, otherBody, self, selfBody);
                 GameObject go = self.gameObject;
-                go.Dispatch(message, arg);
-                if (!(selfBody is null) && !ReferenceEquals(selfBody.gameObject, go)) selfBody.gameObject.Dispatch(message, arg);
+                go.Dispatch(message, arg, evenInactive);
+                if (!(selfBody is null) && !ReferenceEquals(selfBody.gameObject, go)) selfBody.gameObject.Dispatch(message, arg, evenInactive);
             }
         }
     }

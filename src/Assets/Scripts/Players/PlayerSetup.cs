@@ -20,9 +20,12 @@ public class PlayerSetup : NetworkBehaviour
         gameObject.SetActive(false);
     }
 
-    public void RespawnPlayer()
+    // Heals to full and revives: at a level's start every player goes to its spawn point; at a shop only a dead one
+    // moves, back to the last land it stood on
+    public void RespawnPlayer(bool toSpawnPoint = true)
     {
         PlayerStats stats = GetComponent<PlayerStats>();
+        bool wasDead = !stats.alive;
         stats.alive = true;
         stats.curHealth = stats.maxHealth;
 
@@ -33,7 +36,14 @@ public class PlayerSetup : NetworkBehaviour
             platChar2D.FloatInWater(false);
         }
 
-        transform.position = GameObject.Find("SpawnPoints").transform.Find("SpawnPoint_0").position;
+        if (toSpawnPoint)
+        {
+            transform.position = GameObject.Find("SpawnPoints").transform.Find("SpawnPoint_0").position;
+        }
+        else if (wasDead)
+        {
+            transform.position = platChar2D.lastLandPosition;
+        }
         gameObject.SetActive(true);
     }
 }
