@@ -135,7 +135,10 @@ public class PlayerStats : NetworkBehaviour
 
         gm = GameMaster.gm;
         gm.allPlayerStats.Add(this);
-        gm.playerStats = this;
+        if (isLocalPlayer)
+        {
+            gm.playerStats = this;
+        }
 
         audioManager = AudioManager.instance;
 
@@ -144,14 +147,17 @@ public class PlayerStats : NetworkBehaviour
         Transform upgradeSlots = UpgradeSlotTracker.instance.gameObject.transform;
         heartParent = upgradeSlots.Find("PlayerBars").gameObject.transform.Find("HeartParent").transform;
         resources.qiCount = upgradeSlots.Find("PlayerBars").gameObject.transform.Find("QiCount").gameObject.GetComponent<UnityEngine.UI.Text>();
-        resources.qiCount.text = qi.ToString();
 
         damageChangerWeapon = damage;
 
         statBoost.overSparringBoost = 0;
 
-
-        SpawnHearts(curHealth);
+        // The HUD shows the player this machine plays
+        if (instance == this)
+        {
+            resources.qiCount.text = qi.ToString();
+            SpawnHearts(curHealth);
+        }
     }
 
     void FixedUpdate()
@@ -187,13 +193,16 @@ public class PlayerStats : NetworkBehaviour
             }
         }
 
-        resources.qiCount.text = qi.ToString();
         playerAnim.SetFloat("moveSpeed", movementSpeed);
 
-        // the hearts show the health left
-        for (int j = 0; j < heartParent.childCount; j++)
+        // the qi text and the hearts show this machine's player's qi and health left
+        if (instance == this)
         {
-            heartParent.GetChild(j).GetComponent<Animator>().SetBool("HeartFull", j < curHealth);
+            resources.qiCount.text = qi.ToString();
+            for (int j = 0; j < heartParent.childCount; j++)
+            {
+                heartParent.GetChild(j).GetComponent<Animator>().SetBool("HeartFull", j < curHealth);
+            }
         }
     }
 
@@ -236,7 +245,10 @@ public class PlayerStats : NetworkBehaviour
     public void increaseQi(int x, string y)
     {
         qi += x;
-        resources.qiCount.text = qi.ToString();
+        if (instance == this)
+        {
+            resources.qiCount.text = qi.ToString();
+        }
         QiParticle();
     }
 
@@ -248,7 +260,10 @@ public class PlayerStats : NetworkBehaviour
     public void decreaseQi(int x)
     {
         qi -= x;
-        resources.qiCount.text = qi.ToString();
+        if (instance == this)
+        {
+            resources.qiCount.text = qi.ToString();
+        }
     }
 
     // GameMaster has done the rewards; the dead enemy goes for every client
