@@ -228,14 +228,17 @@ public class EnemyTests : EnemyScene
     }
 
     [Fact]
-    public void ATutorialEnemyDiesThroughGameMasterTutorial()
+    public void ATutorialEnemyHurtByABodyShotDiesThroughGameMasterTutorial()
     {
         PlayerStatsTutorial stats = Tutorial();
         GameObject e = Obj("TutorialEnemy", 5, 1.5f);
         e.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        GameObject graphic = Scenes.Child(e, "Graphic");
-        Scenes.Child(graphic, "Body Hitbox");
+        GameObject graphic = Scenes.Child(e, "Graphic"), body = Scenes.Child(graphic, "Body Hitbox");
         Scenes.Child(graphic, "Head Hitbox");
+        (body.tag, body.layer) = ("EnemyBody", Scenes.EnemyLayer);
+        body.AddComponent<BoxCollider2D>();
+        var hurt = body.AddComponent<BodyDamaged>();
+        (hurt.tutorial, hurt._Anim) = (true, graphic.AddComponent<Animator>());
         var enemy = e.AddComponent<EnemyTutorial>();
         enemy.deathParticles = Driver.Prefab("DeathParticles").transform;
         enemy.qiDrop = 2;
@@ -244,8 +247,15 @@ public class EnemyTests : EnemyScene
         Scenes.Set(enemy, "statusIndicator", bar);
         Live(enemy);
         Driver.Steps(2);
-        enemy.DmgEnemy(40);
+        // the tutorial revolver's bullet on the body
+        var bullet = Driver.Prefab("TestBullet").AddComponent<TestBullet>();
+        (bullet.bodyDmg, bullet.bodyHitEffect, bullet.bodyDmgPrefab) = (40, Driver.Prefab("HitEffect"), Driver.Prefab("DamageNumber"));
+        bullet.bodyDmgPrefab.AddComponent<Text>();
+        Scenes.Set(bullet, "m_WhatIsGround", (LayerMask)(1 << Scenes.EnemyLayer));
+        GameObject shot = UnityEngine.Object.Instantiate(bullet.gameObject, new Vector3(4.5f, 1.5f, 0), Quaternion.identity);
+        Driver.Step();
         Assert.Equal(0.6f, bar.healthBar.fillAmount, 3);
+        Assert.True(shot == null && hurt._Anim.GetBool("BodyDamaged"));
         enemy.DmgEnemy(60);
         Driver.Run(0.3f);
         Assert.True(enemy == null);

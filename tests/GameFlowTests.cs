@@ -495,6 +495,7 @@ public class GameFlowTests : TestScene
         player.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         player.gameObject.AddComponent<BoxCollider2D>();
         player.transform.position = new Vector3(100, 0, 0);
+        player.curHealth = 1;
         var cards = new GameObject("PickupDatabase").AddComponent<PickupDatabase>();
         cards.WeaponDatabase = new() { Driver.Prefab("Gun") };
         cards.StatDatabase = new() { Driver.Prefab("Boost") };
@@ -519,8 +520,8 @@ public class GameFlowTests : TestScene
         Assert.True(camera.cameraTarget == 1 && cam.transform.position.x == 8);
         Assert.Equal(new Vector3(4, 0, 0), GameObject.Find("Gun(Clone)").transform.position);
         Assert.Equal(new Vector3(8, 0, 0), GameObject.Find("Boost(Clone)").transform.position);
-        // Left alone: on a new shop AllIn heals through GameMaster.gm, which the tutorial does not have.
-        Assert.All(Driver.Errors, e => Assert.Contains("PublicCameraTutorial.AllIn", e.StackTrace));
+        Assert.Equal(player.maxHealth, player.curHealth);
+        Assert.Empty(Driver.Errors);
     }
 
     [Theory]
@@ -551,22 +552,23 @@ public class GameFlowTests : TestScene
     }
 
     [Fact]
-    public void TutorialGameOverCountsDownAndReloadsTheTutorial()
+    public void TutorialGameOverAfterARealDeathCountsDownAndReloadsTheTutorial()
     {
-        FlowScenes.Tutorial();
+        PlayerStatsTutorial player = FlowScenes.Tutorial();
         var ui = GameOverUI.AddComponent<GameOverUITutorial>();
         ui.returnLobbyCounterText = GameOverUI.AddComponent<Text>();
         GameObject hud = GameObject.Find("UIOverlay");
         Object.DontDestroyOnLoad(hud);
         ui.thingsToDelete = new[] { hud };
         Music();
-        GameMasterTutorial.gm.EndGame();
+        player.LoseHealth(3);
         Driver.Run(1.5f);
         Assert.Equal("3", ui.returnLobbyCounterText.text);
-        Assert.True(Source("GameOver").isPlaying && !MusicOn);
+        Assert.True(player == null && Source("GameOver").isPlaying && !MusicOn);
         Driver.Run(3.6f);
         Assert.Equal("Tutorial", Scene);
-        Assert.True(hud == null);
+        Assert.True(hud == null && GameMasterTutorial.gm == null);
+        Assert.Empty(Driver.Errors);
     }
 }
 

@@ -34,23 +34,16 @@ public class GameOverUITutorial : MonoBehaviour
         // Go back to the tutorial once the countdown ends
         if (Time.time >= returnToLobbyTime)
         {
-            if (PlayerStatsTutorial.instance == null)
-            {
-                Debug.LogError("PlayerStat not found");
+            if (AudioManager.instance != null) {
+                AudioManager.instance.StopAllSounds();
             }
-            else
+
+            for (int i = 0; i < thingsToDelete.Length; i++)
             {
-                if (AudioManager.instance != null) {
-                    AudioManager.instance.StopAllSounds();
-                }
-
-                for (int i = 0; i < thingsToDelete.Length; i++)
-                {
-                    Destroy(thingsToDelete[i]);
-                }
-
-                SceneManager.LoadScene("Tutorial");
+                Destroy(thingsToDelete[i]);
             }
+
+            SceneManager.LoadScene("Tutorial");
         }
 
         float returnCountDown = returnToLobbyTime - Time.time;

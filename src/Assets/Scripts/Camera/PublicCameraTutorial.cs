@@ -115,7 +115,7 @@ public class PublicCameraTutorial : MonoBehaviour
                     MakeShop(shopScript);
                     shopScript.used = true;
                     shopCount++;
-                    GameMaster.gm.HealAllPlayersFull();
+                    GameMasterTutorial.gm.playerStats.curHealth = GameMasterTutorial.gm.playerStats.maxHealth;
                 }
             }
         }
