@@ -635,10 +635,10 @@ public class EnemyAiTests : EnemyScene
         Assert.Equal(2, Count("Ball"));
     }
 
-    // Nothing in the first commit sets playerInArena (Cannon only reads it): the test sets it as the arena would.
     [Fact]
-    public void EnemyCarriageDrivesAndSendsOutRiders()
+    public void EnemyCarriageDrivesAndWhileAPlayerIsInItsArenaSendsOutRidersAndFiresItsCannon()
     {
+        Sounds("DefaultShot");
         new GameObject("_GM").tag = "_GM";
         GameObject c = Obj("Carriage");
         var carriage = c.AddComponent<EnemyCarriage>();
@@ -653,15 +653,29 @@ public class EnemyAiTests : EnemyScene
         carriage.moveSpeed = 4;
         GameObject wheel = Scenes.Child(c, "Wheel");
         wheel.AddComponent<EnemyWheel>();
+        var cannon = Scenes.Child(c, "Cannon").AddComponent<Cannon>();
+        (cannon.enemyCarriage, cannon.BulletPrefab, cannon.MuzzleFlashPrefab) = (carriage, Shot("Ball"), Shot("Flash").transform);
+        cannon.barrelEnd = cannon.transform;
+        var arena = Obj("Arena", 40, 1.5f).AddComponent<BoxCollider2D>();
+        (arena.size, arena.isTrigger) = (new Vector2(20, 4), true);
+        arena.gameObject.AddComponent<EnemyCarriageArena>().enemyCarriage = carriage;
+        Live(arena);
+        GameObject player = Target(0, 1.5f);
         Live(carriage);
         Driver.Run(4f);
         Assert.Equal(16, c.transform.position.x, 0);
         Assert.Equal(360 - 48, wheel.transform.eulerAngles.z, 0);
-        Assert.Equal(0, Count("Brawler") + Count("Ranger"));
-        carriage.playerInArena = true;
+        Assert.Equal(0, Count("Brawler") + Count("Ranger") + Count("Ball"));
+
+        player.transform.position = new Vector3(40, 1.5f, 0);
         Driver.Run(6.1f);
         Assert.Equal(3, Count("Brawler"));
         Assert.Equal(2, Count("Ranger"));
         Assert.Equal(24, GameObject.FindGameObjectsWithTag("Brawler")[0].transform.position.x, 0);
+        Assert.Equal(3, Count("Ball"));
+
+        player.transform.position = new Vector3(0, 1.5f, 0);
+        Driver.Run(7f);
+        Assert.Equal((4, 3, 3), (Count("Brawler"), Count("Ranger"), Count("Ball")));
     }
 }
