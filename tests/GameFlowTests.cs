@@ -223,11 +223,11 @@ public class GameFlowTests : TestScene
     public void DontDestroyKeepsTheGameMasterThatRemovesItselfInTheMenus()
     {
         StartLevel1();
-        GameMaster.gm.gameObject.AddComponent<DontDestroy>();
         GameObject enemy = GameObject.FindGameObjectWithTag("Enemy");
         Music();
         Driver.Step();
-        SceneManager.LoadScene("MultiplayerRoom");
+        Lobby.BackToLobby();
+        Music();
         Driver.Step();
         Assert.True(GameMaster.gm != null && enemy == null);
         Driver.Steps(2);
