@@ -127,18 +127,15 @@ public class PlayerStats : NetworkBehaviour
     // Start is called before the first frame update
     public void Start()
     {
-        // Every player object has stats; the instance is the one this machine plays
+        // Every player object has stats; the instance, and the game master's, is the one this machine plays
         if (isLocalPlayer)
         {
             instance = this;
+            GameMaster.gm.playerStats = this;
         }
 
         gm = GameMaster.gm;
         gm.allPlayerStats.Add(this);
-        if (isLocalPlayer)
-        {
-            gm.playerStats = this;
-        }
 
         audioManager = AudioManager.instance;
 
