@@ -29,6 +29,7 @@ public class NetworkManagerLobby : NetworkManager
             if( instance != this ) {
                 Destroy(instance.gameObject);
                 instance = this;
+                singleton = null;   // else base.Awake keeps the old manager and destroys this one
                 Debug.Log("New NetworkManagerLobby Destroyed");
             }
         } 
@@ -113,12 +114,12 @@ public class NetworkManagerLobby : NetworkManager
         OnClientDisconnected?.Invoke();
     }
 
-    public override void OnClientChangeScene(string newSceneName, SceneOperation sceneOperation)
+    public override void OnClientChangeScene(string newSceneName, SceneOperation sceneOperation, bool customHandling)
     {
         if (AudioManager.instance != null){
             AudioManager.instance.StopAllSounds();
         }
-        base.OnClientChangeScene(newSceneName, sceneOperation, false);
+        base.OnClientChangeScene(newSceneName, sceneOperation, customHandling);
     }
     
     public override void OnServerConnect(NetworkConnection conn)

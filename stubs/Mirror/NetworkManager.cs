@@ -93,7 +93,7 @@ namespace Mirror
         public virtual void ServerChangeScene(string newSceneName)
         {
             if (string.IsNullOrEmpty(newSceneName)) return;
-            if (NetworkServer.localClientActive) OnClientChangeScene(newSceneName, SceneOperation.Normal);
+            if (NetworkServer.localClientActive) OnClientChangeScene(newSceneName, SceneOperation.Normal, false);
             SceneManager.LoadScene(newSceneName);
         }
 
@@ -120,11 +120,6 @@ namespace Mirror
         }
 
         public virtual void OnStopServer() { }
-
-        public virtual void OnClientChangeScene(string newSceneName, SceneOperation sceneOperation)
-        {
-            OnClientChangeScene(newSceneName, sceneOperation, false);
-        }
 
         public virtual void OnClientChangeScene(string newSceneName, SceneOperation sceneOperation, bool customHandling) { }
     }
