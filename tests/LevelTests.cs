@@ -619,10 +619,13 @@ public class LevelTests : TestScene
 
     // ---- 6. Level exits ----
 
-    [Fact]
-    public void FinishBuildingEndsTheLevelOnceNoEnemyIsLeft()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void FinishBuildingEndsTheLevelOnceNoEnemyIsLeft(bool audio)
     {
         GameObject player = StartLevel1();
+        if (!audio) { Object.Destroy(AudioManager.instance.gameObject); Driver.Step(); }
         Live(Obj("EnemyCounter").AddComponent<EnemyCounter>());
         var building = Trigger("FinishBuilding", 0, 1.5f, 2).AddComponent<FinishBuilding>();
         building.anim = building.gameObject.AddComponent<Animator>();

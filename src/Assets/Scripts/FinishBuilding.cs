@@ -40,7 +40,8 @@ public class FinishBuilding : MonoBehaviour
             {
                 if(EnemyCounter.instance.enemyCount <= 0)
                 {
-                    audioManager.PlaySound("MenuButtonPress");
+                    if (audioManager != null)
+                        audioManager.PlaySound("MenuButtonPress");
                     PlayerStats.instance.LoadNextLevel();
                 }
                 else
