@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
+using Mirror;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
@@ -263,6 +265,38 @@ public class LevelTests : TestScene
         Assert.Null(GameObject.Find("Ending(Clone)"));
         Assert.Equal(50, X("EndingLv1"));
         Assert.Equal(new Vector3(54, 0, 0), GameObject.Find("Shaman(Clone)").transform.position);
+    }
+
+    // What Mirror gives a client's copy of a networked object: its [SyncVar] fields and sync lists.
+    static void Sync(Component server, Component client)
+    {
+        foreach (FieldInfo f in server.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            if (f.IsDefined(typeof(SyncVarAttribute)) || f.FieldType.Namespace == "Mirror") f.SetValue(client, f.GetValue(server));
+    }
+
+    [Fact]
+    public void LevelGeneratorStopsWhenItsZonesRunOutAndAClientBuildsTheServersLevel()
+    {
+        Qi(5);
+        GameMaster.gm.level = 2;
+        LevelGenerator template = Generator(Zone("ZoneA"));
+        template.endingZones = new[] { Ending("Ending1"), Ending("Ending2") };
+        foreach (GameObject ending in template.endingZones) ending.tag = "Finish";
+        Random.InitState(1);
+        LevelGenerator server = Live(Object.Instantiate(template));
+        Assert.True(Task.Run(() => Driver.Step()).Wait(5000));
+        Assert.Equal((1, 4), (Xs("Zone").Length, LevelMaster.instance.qiLeft));
+
+        NetworkServer.Shutdown();
+        Driver.Step();
+        Random.InitState(2);
+        LevelGenerator client = Object.Instantiate(template);
+        Sync(server, client);
+        Live(client);
+        Driver.Step();
+        Assert.Equal(new[] { 20f, 20f }, Xs("Zone"));
+        string[] endings = GameObject.FindGameObjectsWithTag("Finish").Select(e => e.name).ToArray();
+        Assert.True(endings.Length == 2 && endings[0] == endings[1]);
     }
 
     [Fact]

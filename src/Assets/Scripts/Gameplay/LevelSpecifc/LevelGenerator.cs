@@ -86,6 +86,8 @@ public class LevelGenerator : NetworkBehaviour
     [SyncVar]
     public int zonesToSpawn;
     private int zonesSpawned = 0;
+    [SyncVar]
+    private int endingZoneChoice;
 
     //height and width between zones
     public int widthBetweenZones = 20;
@@ -196,6 +198,7 @@ public class LevelGenerator : NetworkBehaviour
         {
             while (levelMaster.qiLeft >= 0)
             {
+                int zonesBefore = zonesToSpawn;
                 for (int i = 0; i < tier0Quantity; i++)
                 {
                     if (tier0Options.Count > 0)
@@ -269,6 +272,8 @@ public class LevelGenerator : NetworkBehaviour
                         if (levelMaster.qiLeft <= 0) { return; }
                     }
                 }
+                //a round that spawned nothing: the zone options have run out
+                if (zonesToSpawn == zonesBefore) { return; }
 
             }
         }
@@ -357,7 +362,11 @@ public class LevelGenerator : NetworkBehaviour
         //other level are random
         else
         {
-            endingZone = Instantiate(endingZones[Random.Range(0, endingZones.Length)], new Vector3(lastEndSpot.x + widthBetweenZones, (int)firstZone.position.y, 0), transform.rotation);
+            if (isServer)
+            {
+                endingZoneChoice = Random.Range(0, endingZones.Length);
+            }
+            endingZone = Instantiate(endingZones[endingZoneChoice], new Vector3(lastEndSpot.x + widthBetweenZones, (int)firstZone.position.y, 0), transform.rotation);
             lastEndSpot = endingZone.transform.Find("EndingPoint").position;
         }
     }
