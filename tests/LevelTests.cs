@@ -24,6 +24,8 @@ public class LevelTests : TestScene
 
     static GameObject Tagged(string name, string tag) { GameObject p = Prefab(name); p.tag = tag; return p; }
 
+    static void Host() { new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost(); }
+
     // An enemy prefab laid out as Scenes.Enemy lays one out.
     static GameObject EnemyPrefab()
     {
@@ -370,6 +372,7 @@ public class LevelTests : TestScene
     public void ProceduralLevelMakerLaysTiersShopsAndBossEndToEnd()
     {
         Level();
+        Host();
         Live(Camera<AccordionCamera>());
         var tiers = Tiers(2, "D1", "D2");
         ((List<GameObject>)tiers[0].Item2)[0].AddComponent<LoadingProbe>();
@@ -390,6 +393,7 @@ public class LevelTests : TestScene
     public void LevelMakerGivesThePublicCameraEachZoneOnce()
     {
         Level();
+        Host();
         PublicCamera cam = Camera<PublicCamera>();
         cam.cameraSpots = new List<Transform>();
         Live(cam);
@@ -404,6 +408,60 @@ public class LevelTests : TestScene
         Assert.Equal(new[] { "Shop", "E", "Shop", "F", "Shop", "Boss" }, names.Skip(6));
         Assert.Equal(Enumerable.Range(0, 12).Select(i => 100f + 20 * i), cam.cameraSpots.Select(t => t.position.x));
         Assert.Empty(Xs("Card"));
+    }
+
+    // A client's level maker rolls nothing; once the server's choices reach it, it builds the server's level, boss too.
+    [Theory]
+    [InlineData(typeof(ProceduralLevelMaker))]
+    [InlineData(typeof(A49ProceduralLevelMaker))]
+    [InlineData(typeof(LevelMaker))]
+    public void AClientsLevelMakerBuildsTheServersLevel(System.Type type)
+    {
+        Level();
+        PublicCamera cam = Camera<PublicCamera>();
+        cam.cameraSpots = new List<Transform>();
+        Live(cam);
+        var fields = Tiers(1, "D1", "D2").Append(("boss", (object)Zones("Boss1", "Boss2"))).ToArray();
+        var template = (Component)typeof(LevelTests).GetMethod(nameof(Maker), BindingFlags.Static | BindingFlags.NonPublic)
+            .MakeGenericMethod(type).Invoke(null, new object[] { fields });
+        Host();
+        Random.InitState(1);
+        Component server = Live(Object.Instantiate(template));
+        Driver.Steps(3);
+        int built = cam.cameraSpots.Count;
+
+        NetworkServer.Shutdown();
+        Random.InitState(3);
+        Component client = Live(Object.Instantiate(template));
+        Driver.Steps(3);
+        Assert.Equal(built, cam.cameraSpots.Count);
+        Sync(server, client);
+        Driver.Step();
+        string[] names = cam.cameraSpots.Select(t => t.name).ToArray();
+        Assert.Equal(names.Take(built), names.Skip(built));
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void Area49OnAClientLeavesTheTier3EnemyToTheServer()
+    {
+        Level();
+        AccordionCamera cam = Live(Camera<AccordionCamera>());
+        var maker = Live(Maker<A49ProceduralLevelMaker>(("tier3Enemies", new List<GameObject> { EnemyPrefab() })));
+        (cam.hijackCamera, maker.lastReset, maker.nextMiniZoneSpotX) = (true, cam.transform, 1000);
+        Driver.Steps(3);
+        Assert.Null(GameObject.FindGameObjectWithTag("Enemy"));
+    }
+
+    [Fact]
+    public void BossSpawnerOnAClientLeavesTheBossToTheServer()
+    {
+        Live(Camera<PublicCamera>(10));
+        var spawner = Obj("BossSpawner", 5).AddComponent<BossSpawner>();
+        (spawner.bossPrefab, spawner.spawnSpot) = (Tagged("Boss", "Boss"), spawner.transform);
+        Live(spawner);
+        Driver.Steps(3);
+        Assert.True(spawner != null && Xs("Boss").Length == 0);
     }
 
     [Theory]

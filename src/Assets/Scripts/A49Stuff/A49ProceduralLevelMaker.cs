@@ -108,6 +108,9 @@ public class A49ProceduralLevelMaker : NetworkBehaviour
     [SyncVar]
     public bool readyToSpawn;
 
+    [SyncVar]
+    int bossChoice;
+
 
     SyncListInt tier0FirstChoice = new SyncListInt();
 
@@ -181,7 +184,10 @@ public class A49ProceduralLevelMaker : NetworkBehaviour
         }
         accordionCam = AccordionCamera.instance;
         xZone = (int)startingPoint.position.x + incrementPerZone;
-        DetermineLevel();
+        if (isServer)
+        {
+            DetermineLevel();
+        }
     }
 
     void DetermineLevel()
@@ -339,6 +345,7 @@ public class A49ProceduralLevelMaker : NetworkBehaviour
         }
         #endregion
         #endregion
+        bossChoice = Random.Range(0, boss.Count);
         readyToSpawn = true;
     }
 
@@ -544,7 +551,7 @@ public class A49ProceduralLevelMaker : NetworkBehaviour
             }
         }
 
-        if (accordionCam.hijackCamera == true)
+        if (accordionCam != null && accordionCam.hijackCamera == true)
         {
 
             accordionCam.transform.Translate(Vector3.right * activePanSpeed);
@@ -576,12 +583,13 @@ public class A49ProceduralLevelMaker : NetworkBehaviour
     IEnumerator MakeBossZone()
     {
         yield return new WaitForSeconds(1);
-        GameObject bossZone = Instantiate(boss[Random.Range(0, boss.Count)], new Vector3(xZone, height, 0), transform.rotation);
+        GameObject bossZone = Instantiate(boss[bossChoice], new Vector3(xZone, height, 0), transform.rotation);
         xZone = (int)bossZone.transform.Find("EndSpot").position.x + incrementPerZone;
     }
     
     void SpawnTier3()
     {
+        if (!isServer) return;
         int enemyind = Random.Range(0, tier3Enemies.Count);
         
         GameObject enemy = Instantiate(tier3Enemies[enemyind], new Vector3(accordionCam.transform.position.x + 100, accordionCam.transform.position.y + 100, 0), transform.rotation);

@@ -71,6 +71,8 @@ public class ProceduralLevelMaker : NetworkBehaviour
 
     [SyncVar]
     public bool readyToSpawn = false;
+    [SyncVar]
+    private int bossChoice;
 
     // syncarrays used to control spawning and checking what is yet to spawn
     private readonly SyncListInt tier0FirstChoice = new SyncListInt();
@@ -114,7 +116,10 @@ public class ProceduralLevelMaker : NetworkBehaviour
 
         xZone = (int)startingPoint.position.x + incrementPerZone;
         
-        DetermineLevel();
+        if (isServer)
+        {
+            DetermineLevel();
+        }
     }
 
     // this chooses the specifics of this particular level and what will randomly spawn
@@ -263,6 +268,7 @@ public class ProceduralLevelMaker : NetworkBehaviour
             optionChoice.RemoveAt(choice);
         }
 
+        bossChoice = Random.Range(0, boss.Count);
         readyToSpawn = true;
     }
 
@@ -388,7 +394,7 @@ public class ProceduralLevelMaker : NetworkBehaviour
             shop.GetComponent<ShopZone>().upgrades = true;
             xZone = (int)shop.transform.Find("EndSpot").position.x + incrementPerZone;
 
-            Instantiate(boss[Random.Range(0, boss.Count)],
+            Instantiate(boss[bossChoice],
                             new Vector3(xZone, height, 0),
                                 transform.rotation,
                                     null);
@@ -490,7 +496,7 @@ public class ProceduralLevelMaker : NetworkBehaviour
             cam.cameraSpots.Add(shop3.transform);
             xZone += incrementPerZone;
 
-            GameObject bossLocation = Instantiate(boss[Random.Range(0, boss.Count)],
+            GameObject bossLocation = Instantiate(boss[bossChoice],
                                                     new Vector3(xZone, height, 0),
                                                         transform.rotation,
                                                             null);

@@ -29,6 +29,7 @@ public class LevelMaker : NetworkBehaviour
   [SerializeField] private int tier3Count = 5;
 
   [SyncVar] public bool readyToSpawn;
+  [SyncVar] private int bossChoice;
   private bool spawned = false;
 
   private SyncListInt tier0FirstChoice = new SyncListInt();
@@ -65,7 +66,10 @@ public class LevelMaker : NetworkBehaviour
       Debug.LogError("Loading Screen Missing");
     }
 
-    DetermineLevel();
+    if(isServer)
+    {
+      DetermineLevel();
+    }
   }
 
   public void BossKilled(){
@@ -151,6 +155,7 @@ public class LevelMaker : NetworkBehaviour
       tempTier3.RemoveAt(rng);
     }
 
+    bossChoice = Random.Range(0, boss.Count);
     readyToSpawn = true;
   }
 
@@ -218,7 +223,7 @@ public class LevelMaker : NetworkBehaviour
     xZone += incrementPerZone;
 
     //boss zone
-    GameObject bossSpot = Instantiate(boss[Random.Range(0, boss.Count)], new Vector3(xZone, height, 0), transform.rotation);
+    GameObject bossSpot = Instantiate(boss[bossChoice], new Vector3(xZone, height, 0), transform.rotation);
     temp.cameraSpots.Add(bossSpot.transform);
     xZone += incrementPerZone;
 
