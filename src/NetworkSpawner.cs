@@ -8,6 +8,7 @@ public class NetworkSpawner : NetworkBehaviour
 
     void Start()
     {
+        if (!isServer) return;
         if (Random.Range(0, 100) < spawnProbability)
         {
             NetworkServer.Spawn(Instantiate(objectToSpawn, transform.position, transform.rotation));

@@ -349,6 +349,7 @@ public class BossAllyTests : TestScene
     [Fact]
     public void BossSpawnerWaitsForThePublicCameraAndSpawnsAnyBossWithoutTakingTheCamera()
     {
+        Host();
         PublicCamera cam = PublicCam();
         var spawner = Obj("BossSpawner", 5, 0).AddComponent<BossSpawner>();
         spawner.bossPrefab = Prefab("Bandit");

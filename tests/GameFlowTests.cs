@@ -134,15 +134,17 @@ public class GameFlowTests : TestScene
     [Theory]
     [InlineData(100, true)]
     [InlineData(0, false)]
-    public void NetworkSpawnerSpawnsByChanceAndGoes(int probability, bool spawned)
+    [InlineData(100, false, false)]
+    public void NetworkSpawnerOnTheServerSpawnsByChanceAndGoes(int probability, bool spawned, bool server = true)
     {
+        if (server) new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost();
         var spawner = Obj("Spawner").AddComponent<NetworkSpawner>();
         spawner.objectToSpawn = Driver.Prefab("Crate");
         spawner.spawnProbability = probability;
         Live(spawner);
         Driver.Step();
         Assert.Equal(spawned, GameObject.Find("Crate(Clone)") != null);
-        Assert.True(spawner == null);
+        Assert.Equal(server, spawner == null);
     }
 
     // ---- game master, game over, scene changes ----

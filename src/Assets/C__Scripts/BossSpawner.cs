@@ -17,6 +17,7 @@ public class BossSpawner : NetworkBehaviour
             if (AccordionCamera.instance.transform.position.x >= this.transform.position.x)
             {
                 AccordionCamera.instance.hijackCamera = true;
+                if (!isServer) return;
                 SpawnBoss();
                 Destroy(this.gameObject);
             }
@@ -25,6 +26,7 @@ public class BossSpawner : NetworkBehaviour
         {
             if (PublicCamera.instance.transform.position.x >= this.transform.position.x)
             {
+                if (!isServer) return;
                 SpawnBoss();
                 Destroy(this.gameObject);
             }
