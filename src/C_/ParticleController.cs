@@ -12,6 +12,7 @@ public class ParticleController : NetworkBehaviour
     // 0 hit effect
     public GameObject[] spawnObjects;
 
+    [Command]
     public void CmdPlayParticle(int i)
     {
         RpcPlayParticle(i);
@@ -28,6 +29,7 @@ public class ParticleController : NetworkBehaviour
         particles[i].Play();
     }
 
+    [Command]
     public void CmdStopParticle(int i)
     {
         RpcStopParticle(i);
@@ -45,6 +47,7 @@ public class ParticleController : NetworkBehaviour
     }
 
     // 8 normal, 15 dropping through platforms, 20 dashing
+    [Command]
     public void CmdChangeLayer(int layer)
     {
         RpcChangeLayer(layer);
@@ -66,6 +69,7 @@ public class ParticleController : NetworkBehaviour
         AudioManager.instance.PlaySound(sounds[i]);
     }
 
+    [Command]
     public void CmdSpawnObject(int i)
     {
         GameObject spawned = Instantiate(spawnObjects[i], transform.position, transform.rotation);

@@ -1,5 +1,5 @@
 // Stand-in for Mirror's attributes, sync lists and SceneOperation, written for Carbon's scripts; not Mirror's code.
-// Nothing is woven: RPCs are plain method calls and sync lists are plain lists, as on a host.
+// Nothing is woven: commands and RPCs are plain method calls and sync lists are plain lists, as on a host.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +7,10 @@ namespace Mirror
 {
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientRpcAttribute : Attribute { }
+
+    // A method a client calls that runs on the server.
+    [AttributeUsage(AttributeTargets.Method)]
+    public class CommandAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class SyncVarAttribute : Attribute { }
