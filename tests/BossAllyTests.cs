@@ -403,6 +403,7 @@ public class BossAllyTests : TestScene
         o.eyeCircle1 = Particles(head, "Eye1"); o.eyeCircle2 = Particles(head, "Eye2");
         o.electricLine1 = Particles(head, "Line1"); o.electricLine2 = Particles(head, "Line2"); o.electricLine3 = Particles(head, "Line3");
         o.beamPrefab = Prefab("Beam");
+        ai.gunRdy = Prefab("GunReady"); ai.shootSound = Prefab("ShootSound");
         ai.findClosest = w.find;
         ai.enemyActivator = w.activator;
         ai.moveSpeed = 3;

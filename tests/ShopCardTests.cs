@@ -342,6 +342,7 @@ public class ShopCardTests : TestScene
     public void GainParticleFliesToThePlayerAndGivesQiOrHealth(bool qi)
     {
         PlayerStats stats = Level1Player();
+        stats.LoseHealth(1);
         AudioSource gain = AddSound("GainQi");
         var particle = Obj("Coin", 3, 4).AddComponent<GainParticle>();
         particle.qi = qi;
@@ -351,7 +352,7 @@ public class ShopCardTests : TestScene
         Driver.Run(0.15f);
         Assert.True(particle.transform.position.y == 4);
         Driver.Run(0.5f);
-        Assert.True(particle == null && gain.isPlaying == qi && stats.curHealth == (qi ? 3 : 4));
+        Assert.True(particle == null && gain.isPlaying == qi && stats.curHealth == (qi ? 2 : 3));
     }
 
     [Fact]

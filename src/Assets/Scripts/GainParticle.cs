@@ -32,6 +32,12 @@ public class GainParticle : MonoBehaviour
 
     private void FixedUpdate()
     {
+        if (target == null)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
+
         if (floatBeforeMove && Time.time < moveNow)
         {
             transform.Translate(startingSpeed * Time.fixedDeltaTime);

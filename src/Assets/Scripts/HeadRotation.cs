@@ -48,7 +48,7 @@ public class HeadRotation : MonoBehaviour
             }
             if (direction.x < 0)
             {
-                if (direction.y > 0)
+                if (direction.y >= 0)
                 {
                     transform.rotation = Quaternion.Euler(0, 180, -angle / reverseMultiplier + 90);
                 }

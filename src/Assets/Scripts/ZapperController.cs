@@ -24,6 +24,7 @@ public class ZapperController : MonoBehaviour
             {
                 Debug.LogError("ZapperController already in scene");
                 Destroy(instance.gameObject);
+                instance = this;
             }
         }
         else

@@ -171,6 +171,7 @@ public class BeamRobotAi : NetworkBehaviour {
         StartCoroutine("Shooting");
     }
     IEnumerator Shooting() {
+        RpcSound(0);
         RpcShootAnim(0);
         bulletLoaded = false;
         shooting = true;
@@ -179,6 +180,7 @@ public class BeamRobotAi : NetworkBehaviour {
         RpcEyeBeams(0); 
         stopAiming = true;
         yield return new WaitForSeconds(shootWindTime);
+        RpcSound(1);
         RpcShot();
         RpcEyeBeams(2);
         RpcEyeBeams(3); 

@@ -211,6 +211,7 @@ public class CowboyGhostAllyAi : MonoBehaviour
         GameObject[] gos;
         gos = GameObject.FindGameObjectsWithTag("EnemyBody");
         float distance = Mathf.Infinity;
+        closest = null;
         foreach (GameObject go in gos)
         {
             Vector3 otherDirection = go.transform.position - playerFollowing.transform.position;

@@ -219,6 +219,10 @@ public class PlayerStats : NetworkBehaviour
     public void GainHealth(int x)
     {
         curHealth += x;
+        if (curHealth > maxHealth)
+        {
+            curHealth = maxHealth;
+        }
         audioManager.PlaySound("Heal");
         partController.PlayParticle(7);
 

@@ -235,6 +235,10 @@ public class PlayerStatsTutorial : MonoBehaviour
     public void GainHealth(int x)
     {
         curHealth += x;
+        if (curHealth > maxHealth)
+        {
+            curHealth = maxHealth;
+        }
         audioManager.PlaySound("Heal");
         partController.PlayParticle(7);
 

@@ -33,7 +33,7 @@ public class LevelMaster : MonoBehaviour
     {
       Debug.LogError("No GameMaster Found");
     }
-    if(UpgradeSlotTracker.instance != null)
+    if(UpgradeSlotTracker.instance != null && gm != null)
     {
       UpgradeSlotTracker.instance.UpdateLevel("Level "+gm.level);
     }

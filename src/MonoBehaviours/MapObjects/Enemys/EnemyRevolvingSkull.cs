@@ -49,7 +49,7 @@ public class RevolvingSkull : NetworkBehaviour
         if (!isServer) return;
         transform.Translate(new Vector2(moveSpeed,0));
         //check blocks around rotated way from sweep direction>>>>>
-        RaycastHit2D NoMansLand = Physics2D.Raycast(checkPoint.position, avoidDirection, rayLength, m_WalkForwardBlocks);
+        RaycastHit2D NoMansLand = Physics2D.Raycast(checkPoint.position, avoidDirection, avoidRayLength, m_WalkForwardBlocks);
         if (NoMansLand.collider)
         {
             if (right)

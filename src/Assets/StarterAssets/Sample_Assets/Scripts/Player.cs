@@ -140,7 +140,7 @@ public class Player : MonoBehaviour
 
     public void Drowning(int damage, float waitTime)
     {
-        StartCoroutine(Drowned(damage, 1));
+        StartCoroutine(Drowned(damage, waitTime));
     }
 
     private void Invulnerable()
@@ -196,10 +196,10 @@ public class Player : MonoBehaviour
             Vector3 endPosDist = enemy.transform.position - startPos;
             RaycastHit2D seeCheck = Physics2D.Raycast(startPos, endPosDist, sightRange, m_WhatCanSee);
 
-            // If your sight ray hit an enemy, add it to the list
+            // If your sight ray hit this enemy first, add it to the list
             if (seeCheck)
             {
-                if (seeCheck.transform.CompareTag("Enemy"))
+                if (seeCheck.transform == enemy.transform)
                 {
                     enemiesToDamage.Add(enemy);
                 }
