@@ -23,6 +23,7 @@ public class EnemyWheel : MonoBehaviour
             gameObject.transform.parent.GetComponent<EnemyCarriage>().moveSpeed -= moveSpeedReduction;
             Instantiate(deadWheelPrefab, transform.position, transform.rotation);
             Destroy(gameObject);
+            enabled = false;
         }
     }
 

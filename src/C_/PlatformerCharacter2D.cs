@@ -602,8 +602,9 @@ public class PlatformerCharacter2D : MonoBehaviour
 
                 if (secretJumps > 0 && jump)
                 {
+                    bool wasGrounded = m_Grounded;
                     m_Grounded = false;
-                    if (m_Grounded)
+                    if (wasGrounded)
                     {
                         DustJump();
                     }
@@ -755,7 +756,7 @@ public class PlatformerCharacter2D : MonoBehaviour
         m_Rigidbody2D.velocity *= 0.25f;
         m_Anim.SetBool("dashKicking", false);
         dashing = false;
-        graphics.rotation = Quaternion.Euler(graphics.rotation.x, graphics.rotation.y, 0);
+        graphics.rotation = Quaternion.Euler(graphics.eulerAngles.x, graphics.eulerAngles.y, 0);
         canMove = true;
         canJump = true;
     }

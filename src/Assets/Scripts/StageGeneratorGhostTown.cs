@@ -2613,7 +2613,7 @@ public class StageGeneratorGhostTown : MonoBehaviour
         for (int x = bottomLeftCorner.x + 2; x < zoneEndingSpot.x - 2; x++)
         {
             parents.oneWayPlatBackParent.SetTile(new Vector3Int(x, bottomLeftCorner.y + platUD, 0), tiles.oneWayPlat);
-            parents.railingParent.SetTile(new Vector3Int(x, bottomLeftCorner.y + platUD + 1, 0), tiles.railing);
+            parents.railingBackParent.SetTile(new Vector3Int(x, bottomLeftCorner.y + platUD + 1, 0), tiles.railing);
         }
 
         for (int y = platformHeight - 1; y < bottomLeftCorner.y + platUD; y++)

@@ -102,6 +102,7 @@ public class BuffPickups : MonoBehaviour
                             item.decreaseQi(qiCost);
                             anim.SetTrigger("Used");
                             Destroy(gameObject, destructTime);
+                            break;
                         }
                         else
                         {

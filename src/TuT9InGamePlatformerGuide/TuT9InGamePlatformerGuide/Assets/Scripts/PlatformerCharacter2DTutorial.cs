@@ -128,7 +128,9 @@ public class PlatformerCharacter2DTutorial : MonoBehaviour
 		m_Grounded = false;
 
 		gRightCheck = false;
+		gRightMidCheck = false;
 		gLeftCheck = false;
+		gLeftMidCheck = false;
 		canClimbL = false;
 		canClimbR = false;
 		onMovingPlat = false;
