@@ -84,6 +84,7 @@ public class MoveTrail : MonoBehaviour
             if (transform.position.x > accordionCamera.transform.position.x + 62f || transform.position.x < accordionCamera.transform.position.x -62f || transform.position.y > accordionCamera.transform.position.y + 40f || transform.position.y < accordionCamera.transform.position.y - 40f)
             {
                 DestroyProjectile();
+                return;
             }
         }
 
@@ -120,6 +121,7 @@ public class MoveTrail : MonoBehaviour
         {
             
             Destroy(this.gameObject);
+            return;
         }
         Collider2D[] colliders = Physics2D.OverlapCircleAll(transform.position, k_GroundedRadius, m_WhatIsGround);
         if (colliders.Length != 0)
@@ -264,23 +266,27 @@ public class MoveTrail : MonoBehaviour
 
                 if (colliders[p].CompareTag("PhysicsBlock"))
                 {
+                    i = p;
                     Instantiate(obstacleHitEffect, transform.position, Quaternion.identity);
                     DestroyProjectile();
                 }
                 if (colliders[p].CompareTag("HardObstacle"))
                 {
+                    i = p;
                     Instantiate(hardObstacleHitEffect, transform.position, Quaternion.identity);
                     DestroyProjectile();
                 }
 
                 if (colliders[p].CompareTag("PickupHolder"))
                 {
+                    i = p;
                     colliders[p].GetComponent<PickupHolder>().BreakHolder();
                     DestroyProjectile();
                 }
 
                 if (colliders[p].CompareTag("Water"))
                 {
+                    i = p;
                     if (colliders[p].GetComponent<WaterDamager>() != null)
                     {
                         colliders[p].GetComponent<WaterDamager>().BulletSplash(transform);

@@ -73,11 +73,13 @@ public class MoveTrailShotgun : MonoBehaviour
                     }
                     if (colliders[p].CompareTag("Obstacle"))
                     {
+                        i = p;
                         Instantiate(obstacleHitEffect, transform.position, Quaternion.identity);
                         DestroyProjectile();
                     }
                     if (colliders[p].CompareTag("Building"))
                     {
+                        i = p;
                         Instantiate(obstacleHitEffect, transform.position, Quaternion.identity);
                         if (colliders[p].GetComponent<BlockHealth>() != null)
                         {
@@ -111,11 +113,13 @@ public class MoveTrailShotgun : MonoBehaviour
 
                     if (colliders[p].CompareTag("PhysicsBlock"))
                     {
+                        i = p;
                         Instantiate(obstacleHitEffect, transform.position, Quaternion.identity);
                         DestroyProjectile();
                     }
                     if (colliders[p].CompareTag("Water"))
                     {
+                        i = p;
                         colliders[p].GetComponent<WaterDamager>().BulletSplash(transform);
 
                         Destroy(this.gameObject);

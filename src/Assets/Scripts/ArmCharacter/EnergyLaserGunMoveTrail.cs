@@ -116,10 +116,12 @@ public class ChargeLaserGunMoveTrail : MonoBehaviour
                     }
                     if (colliders[i].CompareTag("Obstacle"))
                     {
+                        length = i;
                         DestroyProjectile();
                     }
                     if (colliders[i].CompareTag("Building"))
                     {
+                        length = i;
                         if (colliders[i].GetComponent<BlockHealth>()!= null)
                         {
                             colliders[i].GetComponent<BlockHealth>().dmgBlock(1);
@@ -145,10 +147,12 @@ public class ChargeLaserGunMoveTrail : MonoBehaviour
                     }
                     if (colliders[i].CompareTag("PhysicsBlock"))
                     {
+                        length = i;
                         DestroyProjectile();
                     }
                     if (colliders[i].CompareTag("Water"))
                     {
+                        length = i;
                         colliders[i].GetComponent<WaterDamager>().BulletSplash(transform);
                         Destroy(gameObject);
                     }

@@ -113,17 +113,20 @@ public class ExplosiveMoveTrail : MonoBehaviour {
 
                         if (colliders[i].CompareTag("PhysicsBlock"))
                         {
+                            length = i;
                             DestroyProjectile();
                         }
 
                         if (colliders[i].CompareTag("HardObstacle"))
                         {
+                            length = i;
                             Instantiate(hardObstacleHitEffect, transform.position, Quaternion.identity);
                             Destroy(gameObject);
                         }
 
                         if (colliders[i].CompareTag("PickupHolder"))
                         {
+                            length = i;
                             colliders[i].GetComponent<PickupHolder>().BreakHolder();
                             DestroyProjectile();
                         }

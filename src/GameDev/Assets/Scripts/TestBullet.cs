@@ -43,6 +43,7 @@ public class TestBullet : MonoBehaviour
             if (soundToEnd != "")
                 audioManager.StopSound(soundToEnd);
             Destroy(gameObject);
+            return;
         }
         
         Collider2D[] collider2Ds = Physics2D.OverlapCircleAll(transform.position, k_GroundedRadius, m_WhatIsGround);
@@ -72,11 +73,13 @@ public class TestBullet : MonoBehaviour
                     }
                     if (collider2Ds[i].CompareTag("Obstacle"))
                     {
+                        length = i;
                         Instantiate(obstacleHitEffect, transform.position, Quaternion.identity);
                         DestroyProjectile();
                     }
                     if (collider2Ds[i].CompareTag("Building"))
                     {      
+                        length = i;
                         Instantiate(obstacleHitEffect, transform.position, Quaternion.identity);
                         if (collider2Ds[i].GetComponent<BlockHealth>() != null)
                         {
@@ -105,11 +108,13 @@ public class TestBullet : MonoBehaviour
                     }
                     if (collider2Ds[i].CompareTag("PhysicsBlock"))
                     {
+                        length = i;
                         Instantiate(obstacleHitEffect, transform.position, Quaternion.identity);
                         DestroyProjectile();
                     }
                     if (collider2Ds[i].CompareTag("Water"))
                     {
+                        length = i;
                         if (soundToEnd != "")
                             audioManager.StopSound(soundToEnd);
                         collider2Ds[i].GetComponent<WaterDamager>().BulletSplash(this.transform);
@@ -117,6 +122,7 @@ public class TestBullet : MonoBehaviour
                     }
                     if (collider2Ds[i].CompareTag("HardObstacle"))
                     {
+                        length = i;
                         Instantiate(hardObstacleHitEffect, transform.position, Quaternion.identity);
                         DestroyProjectile();
                     }

@@ -50,6 +50,7 @@ public class SplitCannonBall : MonoBehaviour
                 Instantiate(splitBullets, transform.position, Quaternion.Euler(0f, 0f, rot_z + sideAngle));
                 Instantiate(splitBullets, transform.position, Quaternion.Euler(0f, 0f, rot_z - sideAngle));
                 Destroy(gameObject);
+                return;
             }
         }
         transform.Translate(Vector3.left * Time.fixedDeltaTime * moveSpeed);
