@@ -43,6 +43,7 @@ public class InstrumentAttack : MonoBehaviour
         {
             HeadDamaged enemyHitBox = collision.transform.GetComponent<HeadDamaged>();
             Enemy enemy = enemyHitBox.enemyParent;
+            float dmgToDeal = this.dmgToDeal;
             if (enemy.firstShot)
             {
                 dmgToDeal += stats.statBoost.firstShotBoost;

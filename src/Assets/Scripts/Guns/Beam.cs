@@ -30,6 +30,7 @@ public class Beam : MonoBehaviour
         if(collision.CompareTag("EnemyHead")) {
             HeadDamaged headDamaged = collision.transform.GetComponent<HeadDamaged>();
             Enemy enemy = headDamaged.enemyParent;
+                float dmgToDeal = this.dmgToDeal;
                 if(enemy.firstShot) {
                     dmgToDeal += stats.statBoost.firstShotBoost;
                     enemy.firstShot = false;
@@ -67,6 +68,7 @@ public class Beam : MonoBehaviour
             if(collision.CompareTag("EnemyBody")) {
                 BodyDamaged bodyDamaged = collision.transform.GetComponent<BodyDamaged>();
                 Enemy enemy = bodyDamaged.enemyParent;
+                float dmgToDeal = this.dmgToDeal;
                 if(enemy.firstShot) {
                     dmgToDeal += stats.statBoost.firstShotBoost;
                     enemy.firstShot = false;
