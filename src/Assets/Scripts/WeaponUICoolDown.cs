@@ -18,7 +18,6 @@ public class WeaponUICoolDown : MonoBehaviour
         {
             Debug.LogError("weapon ui cooldown already in scene");
             Destroy(this);
-            instance = this;
         }
         coolDownText = coolDown.GetComponent<Text>();
     }
