@@ -39,7 +39,7 @@ public class BubbleAlienBullet : MonoBehaviour
     {
         if (startLeft)
         {
-            xMove = Random.Range(-maxSpeed, -minSpeed + 1f);
+            xMove = Random.Range(-maxSpeed - 1f, -minSpeed);
 
         }
         else
@@ -49,7 +49,7 @@ public class BubbleAlienBullet : MonoBehaviour
 
         if (Random.Range(0, 2) == 0)
         {
-            yMove = Random.Range(-maxSpeed, -minSpeed + 1f);
+            yMove = Random.Range(-maxSpeed - 1f, -minSpeed);
         }
         else
         {
@@ -73,7 +73,7 @@ public class BubbleAlienBullet : MonoBehaviour
             if (collidersRight[i].gameObject != gameObject)
             {
                 m_Anim.SetTrigger("XBump");
-                xMove = Random.Range(-maxSpeed, -minSpeed + 1f);
+                xMove = Random.Range(-maxSpeed - 1f, -minSpeed);
             }
         }
 
@@ -93,7 +93,7 @@ public class BubbleAlienBullet : MonoBehaviour
             if (collidersUp[i].gameObject != gameObject)
             {
                 m_Anim.SetTrigger("YBump");
-                yMove = Random.Range(-maxSpeed, -minSpeed + 1f);
+                yMove = Random.Range(-maxSpeed - 1f, -minSpeed);
             }
         }
 
