@@ -26,6 +26,7 @@ public class RangerBulletMoveTrailTutorial : MonoBehaviour
             {
                 col.GetComponent<PlayerTutorial>().DamagePlayer(damage);
             }
+            DestroyProjectile();
         }
     }
 
