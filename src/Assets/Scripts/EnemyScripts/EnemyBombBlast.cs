@@ -12,7 +12,7 @@ public class EnemyBombBlast : MonoBehaviour
         {
             collision.GetComponent<Player>().DamagePlayer(damage);
         }
-        if (collision.GetComponent<BlockHealth>() != null)
+        if (!collision.CompareTag("Building") && collision.GetComponent<BlockHealth>() != null)
         {
             collision.GetComponent<BlockHealth>().dmgBlock(1);
         }
