@@ -29,6 +29,7 @@ public class HomingModifier : MonoBehaviour
         // Initialise our smallest distance to be infinity, so that the first item in our array becomes the closest for now
         float distance = Mathf.Infinity;
         Vector3 position = transform.position;
+        gos.RemoveAll(t => t == null);
 
         foreach (Transform _transform in gos)
         {
