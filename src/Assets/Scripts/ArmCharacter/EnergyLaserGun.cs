@@ -47,7 +47,7 @@ public class ChargeLaserGun : MonoBehaviour
             }
         }
 
-        if (Input.GetButtonUp("Fire1") && Time.time > timeToFire)
+        if (Input.GetButtonUp("Fire1") && Time.time > timeToFire && checkMenu.menusAway)
         {
             Shoot();
             cam2DFollow.ScreenShakeSmall(0.06f);
