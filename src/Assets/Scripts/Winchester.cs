@@ -114,7 +114,7 @@ public class Winchester : MonoBehaviour
                 PublicCamera.instance.ScreenShakeLarge(shakeTime);
             }
         }
-        float UItimer = 1 / (PlayerStats.instance.fireRateChanger * fireRate);
+        float UItimer = 1 / (stats.fireRateChanger * fireRate);
         if (reloaderScript != null)
         {
             reloaderScript.Reload(UItimer);

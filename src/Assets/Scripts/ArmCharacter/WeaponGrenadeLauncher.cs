@@ -107,7 +107,7 @@ public class GrenadeLauncher : MonoBehaviour
             clone.GetComponent<HomingModifier>().homing = true;
         }
 
-        float tempFireRate = 1 / (PlayerStats.instance.fireRateChanger * fireRate);
+        float tempFireRate = 1 / (stats.fireRateChanger * fireRate);
         timeToFire = Time.time + tempFireRate;
     }
 }

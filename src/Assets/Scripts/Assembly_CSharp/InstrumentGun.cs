@@ -123,7 +123,7 @@ public class InstrumentGun : MonoBehaviour
         }
         g.GetComponent<InstrumentAttack>().stats = stats;
         bulletCalculator.Calculate(g);
-        float fireRateCooldown = (1f / (PlayerStats.instance.fireRateChanger * fireRate));
+        float fireRateCooldown = (1f / (stats.fireRateChanger * fireRate));
         if (reloaderScript != null)
         {
             reloaderScript.Reload(fireRateCooldown);

@@ -104,7 +104,7 @@ public class SpawnerWeapon : MonoBehaviour
         bulletCalculator.Calculate(bullet);
         if (coolDownDisplay)
         {
-            float cooldown = 1 / (PlayerStats.instance.fireRateChanger * fireRate);
+            float cooldown = 1 / (stats.fireRateChanger * fireRate);
             if (weaponUICoolDown != null)
                 weaponUICoolDown.WeaponUsed(cooldown);
 

@@ -119,7 +119,7 @@ public class RPG : MonoBehaviour
         {
             BulletObject.GetComponent<HomingModifier>().homing = true;
         }
-        float tempVar = (1 / (PlayerStats.instance.fireRateChanger * fireRate));
+        float tempVar = (1 / (stats.fireRateChanger * fireRate));
         if (reloaderScript != null)
         {
             reloaderScript.Reload(tempVar);

@@ -49,7 +49,7 @@ public class Shotgun : MonoBehaviour
     }
     private void FixedUpdate()
     {
-        spreadInUse = spread * (1 - PlayerStats.instance.statBoost.spreadReduction);
+        spreadInUse = spread * (1 - stats.statBoost.spreadReduction);
     }
     // Update is called once per frame
     void Update()
@@ -152,7 +152,7 @@ public class Shotgun : MonoBehaviour
         bulletCalculator.Calculate(BulletObject7);
         bulletCalculator.Calculate(BulletObject8);
 
-        float tempVar = (1 / (PlayerStats.instance.fireRateChanger * fireRate));
+        float tempVar = (1 / (stats.fireRateChanger * fireRate));
         if (reloaderScript != null)
         {
             reloaderScript.Reload(tempVar);

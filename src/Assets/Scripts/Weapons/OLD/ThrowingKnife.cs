@@ -85,7 +85,7 @@ public class ThrowingKnife : MonoBehaviour
         {
             BulletObject.GetComponent<HomingModifier>().homing = true;
         }
-        float tempVar = (1 / (PlayerStats.instance.fireRateChanger * fireRate));
+        float tempVar = (1 / (stats.fireRateChanger * fireRate));
         if (reloaderScript != null)
         {
             reloaderScript.Reload(tempVar);

@@ -52,7 +52,7 @@ public class Tommygun : MonoBehaviour
 
     private void FixedUpdate()
     {
-        recoilInUse = recoil * (1 - PlayerStats.instance.statBoost.recoilReduction);
+        recoilInUse = recoil * (1 - stats.statBoost.recoilReduction);
     }
 
     // Update is called once per frame

@@ -127,7 +127,7 @@ public class PhaseGun : MonoBehaviour
         curBullet.GetComponent<HomingModifier>().homing = true;
         if (coolDownDisplay)
         {
-            float fRate = 1/(PlayerStats.instance.fireRateChanger * fireRate);
+            float fRate = 1/(stats.fireRateChanger * fireRate);
             if (reloaderScript != null)
             {
                 reloaderScript.Reload(fRate);
