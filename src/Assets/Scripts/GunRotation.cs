@@ -71,7 +71,7 @@ public class GunRotation: MonoBehaviour
                         graphics.rotation = Quaternion.Euler(0, 180, 0);
                     }
 
-                    transform.rotation = Quaternion.Euler(-180, transform.rotation.y, -rotZ / reverseMultiplier);
+                    transform.rotation = Quaternion.Euler(-180, 0, -rotZ / reverseMultiplier);
                 }
             }
             else //controller
@@ -99,7 +99,7 @@ public class GunRotation: MonoBehaviour
                         graphics.rotation = Quaternion.Euler(0, 180, 0);
                     }
 
-                    transform.rotation = Quaternion.Euler(-180, transform.rotation.y, -rotZ / reverseMultiplier);
+                    transform.rotation = Quaternion.Euler(-180, 0, -rotZ / reverseMultiplier);
                 }
             }
         }
@@ -134,7 +134,7 @@ public class GunRotation: MonoBehaviour
                         graphics.rotation = Quaternion.Euler(0, 180, 0);
                     }
 
-                    transform.rotation = Quaternion.Euler(-180, transform.rotation.y, -rotZ / reverseMultiplier);
+                    transform.rotation = Quaternion.Euler(-180, 0, -rotZ / reverseMultiplier);
                 }
             }
             else
@@ -162,7 +162,7 @@ public class GunRotation: MonoBehaviour
                         graphics.rotation = Quaternion.Euler(0, 180, 0);
                     }
 
-                    transform.rotation = Quaternion.Euler(-180, transform.rotation.y, -rotZ / reverseMultiplier);
+                    transform.rotation = Quaternion.Euler(-180, 0, -rotZ / reverseMultiplier);
                 }
             }
         }

@@ -45,7 +45,7 @@ public class Tommygun : MonoBehaviour
         plat2D = player.GetComponent<PlatformerCharacter2D>();
         checkMenu = UIOverlay.GetComponent<CheckMenus>();
         inputManager = InputManager.instance;
-        ogZRotation = transform.rotation.z;
+        ogZRotation = transform.localRotation.eulerAngles.z;
         gunRotation = transform.parent.GetComponent<GunRotation>();
         shootCheck = player.GetComponent<ShootCheck>();
     }
@@ -67,7 +67,7 @@ public class Tommygun : MonoBehaviour
 
     void Shoot()
     {
-        transform.localRotation = Quaternion.Euler(transform.localRotation.x, transform.localRotation.y, ogZRotation + Random.Range(-recoilInUse, recoilInUse));
+        transform.localRotation = Quaternion.Euler(transform.localRotation.eulerAngles.x, transform.localRotation.eulerAngles.y, ogZRotation + Random.Range(-recoilInUse, recoilInUse));
         audioManager.PlaySound(soundToPlay);
         if(smallShake)
         {
@@ -118,6 +118,6 @@ public class Tommygun : MonoBehaviour
             BulletObject.GetComponent<HomingModifier>().homing = true;
         }
         m_Anim.SetTrigger("Shot");
-        transform.localRotation = Quaternion.Euler(transform.localRotation.x, transform.localRotation.y, ogZRotation);
+        transform.localRotation = Quaternion.Euler(transform.localRotation.eulerAngles.x, transform.localRotation.eulerAngles.y, ogZRotation);
     }
 }
