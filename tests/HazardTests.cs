@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Mirror;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 using Xunit;
 using static WeaponTests;
 
@@ -178,6 +179,45 @@ public class HazardTests : TestScene
         Run(1f);
         Assert.True(Near(slash.transform.position.x, 20)); // 20 units a second
         Assert.True(Near(skull.transform.position.x, 5) && Near(skull.transform.position.y, -10)); // per fixed step
+    }
+
+    [Fact]
+    public void BombBlastBreaksABuildingOnce()
+    {
+        Tilemap map = Building(-20, 10);
+        var blast = Hazard<EnemyBombBlast>("BombBlast", -20, 10);
+        blast.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        Trigger(blast.gameObject, 4, 4);
+        Live(blast);
+        Run(0.1f);
+        Assert.Equal(2, map.GetComponent<BlockHealth>().health);
+        Assert.Equal(new[] { 25, 5, 5 }, Hole(map));
+    }
+
+    // A bubble as the bubble alien shoots it: a bound on each side, bouncing off the ground layer.
+    static Transform Bubble(float x, float y, bool left)
+    {
+        var b = Hazard<BubbleAlienBullet>("Bubble", x, y, "m_WhatToBounce", GroundMask);
+        b.startLeft = left;
+        Scenes.Set(b, "m_Anim", b.gameObject.AddComponent<Animator>());
+        Scenes.Set(b, "rb", b.gameObject.AddComponent<Rigidbody2D>());
+        b.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        foreach (var (bound, dx, dy) in new[] { ("rightBound", 0.5f, 0f), ("leftBound", -0.5f, 0f), ("upBound", 0f, 0.5f), ("downBound", 0f, -0.5f) })
+            Scenes.Set(b, bound, Scenes.Child(b.gameObject, bound, dx, dy).transform);
+        return Live(b).transform;
+    }
+
+    [Fact]
+    public void BubblesFlyTheWayShotAndBounceOffWallsAndCeilings()
+    {
+        UnityEngine.Random.InitState(3);
+        Ground(11.2f, 0, 1, 1, Scenes.GroundLayer); // touches the right bound of the bubble at (10, 0)
+        Ground(10, 1.2f, 1, 1, Scenes.GroundLayer); // touches its up bound
+        Transform[] left = { Bubble(0, 0, true), Bubble(0, 5, true), Bubble(0, 10, true) };
+        Transform cornered = Bubble(10, 0, false);
+        Run(1f);
+        Assert.All(left, b => Assert.True(b.position.x < 0));
+        Assert.True(cornered.position.x < 10 && cornered.position.y < 0);
     }
 
     // ---- job 8: targeting ----

@@ -206,9 +206,11 @@ public class WeaponTests : TestScene
     {
         var player = StartLevel1();
         Animator shake = ShakingCamera<Camera2DFollow>();
-        GameObject ui = Scenes.Obj("WeaponUICoolDown"), countdown = Scenes.Text(ui, "CoolDown");
+        GameObject ui = Scenes.Obj("WeaponUICoolDown"), countdown = Scenes.Text(ui, "CoolDown"), copy = Scenes.Obj("Copy");
         ui.AddComponent<WeaponUICoolDown>().coolDown = countdown;
+        copy.AddComponent<WeaponUICoolDown>().coolDown = Scenes.Text(copy, "CoolDown");
         ui.SetActive(true);
+        copy.SetActive(true); // a second display goes; the first stays the one that counts down
         var gun = Live(Gun<SpawnerWeapon>(player, "BulletPrefab", Mark(Scenes.BulletPrefab())));
         gun.coolDownDisplay = gun.medShake = true;
         Click();
@@ -439,6 +441,24 @@ public class WeaponTests : TestScene
         Assert.Equal(new[] { 9, 3, 3 }, Hole(map));
     }
 
+    // A shot in two blocks at once stops at the first: one hit effect (a rocket: one explosion).
+    [Theory]
+    [InlineData("Bullet")]
+    [InlineData("MoveTrailShotgun")]
+    [InlineData("ChargeLaserGunMoveTrail")]
+    [InlineData("Rocket")]
+    public void ShotsStopAtTheFirstOfTwoBlocks(string kind)
+    {
+        PlayerStats stats = Stats();
+        Tagged("PhysicsBlock", -20, 10);
+        Tagged("PhysicsBlock", -20, 10);
+        GameObject shot = Object.Instantiate(kind == "Bullet" ? Scenes.BulletPrefab() : kind == "Rocket" ? Rocket().gameObject : Slug(kind), V(-20, 10), Quaternion.identity);
+        if (kind == "Bullet") { shot.GetComponent<MoveTrail>().stats = stats; Mark(shot.GetComponent<MoveTrail>().obstacleHitEffect); }
+        if (kind == "Rocket") shot.GetComponent<ExplosiveMoveTrail>().stats = stats;
+        Run(0.1f);
+        Assert.Equal(1, Count(kind == "Rocket" ? "Explosion" : "HitEffect"));
+    }
+
     // ---- job 4: explosives ----
 
     // A rocket whose explosion is a trigger box with the player's explosive damager.
@@ -530,6 +550,13 @@ public class WeaponTests : TestScene
         var player = StartLevel1();
         ShakingCamera<Camera2DFollow>();
         var gun = Live(Gun<ChargeLaserGun>(player, "BulletPrefab", Mark(Slug("ChargeLaserGunMoveTrail"))));
+        GameObject menu = GameObject.Find("UIOverlay").transform.Find("Menu").gameObject;
+        menu.SetActive(true);
+        Run(0.1f);
+        Click(); // on the open menu: no shot
+        Run(0.1f);
+        Assert.Equal(0, Count("ChargeLaserGunMoveTrail"));
+        menu.SetActive(false);
         AimAtEnemy(player);
         Hold(2.5f);
         Assert.True(gun.m_Anim.GetBool("GunCharging"));
@@ -574,6 +601,24 @@ public class WeaponTests : TestScene
         Assert.Equal(100 - 20, Hp());
         Run(1f);
         Assert.True(Copies("Note")[0] == null);
+    }
+
+    // A beam or a note in two enemies' heads at once: each head gets its own first-shot boost, none carried over.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void LingeringShotsBoostEachHeadAlone(bool beam)
+    {
+        PlayerStats stats = Stats();
+        stats.BuffStat("Draw!!! Card");
+        Enemy first = TheEnemy(), second = Live(Scenes.Enemy(8, 1.5f));
+        GameObject shot = Object.Instantiate(beam ? Projectile<Beam>("Beam").gameObject : Projectile<InstrumentAttack>("Note").gameObject, V(7, 2.4f), Quaternion.identity);
+        Trigger(shot, 3.2f, 0.4f); // the heads only
+        Component script = beam ? (Component)shot.GetComponent<Beam>() : shot.GetComponent<InstrumentAttack>();
+        Scenes.Set(script, "stats", stats);
+        Scenes.Set(script, "local", true);
+        Run(0.2f);
+        Assert.True(first.curHealth == 70 && second.curHealth == 70); // (10 + 5) x headShotBoost 2 each
     }
 
     // ---- job 6: the tutorial's weapons ----
@@ -639,13 +684,14 @@ public class WeaponTests : TestScene
         Scenes.Set(arm, "m_WhatCanSee", (LayerMask)((1 << 8) | (1 << Scenes.GroundLayer)));
         var bullet = Driver.Prefab("RangerBullet").AddComponent<RangerBulletMoveTrailTutorial>();
         Scenes.Set(bullet, "m_WhatIsGround", (LayerMask)(1 << 8));
+        bullet.hitEffect = Effect("RangerHit");
         arm.BulletPrefab = Mark(bullet.gameObject);
         Live(arm);
         Run(2f);
         Assert.Equal(0, Count("RangerBullet")); // the wall hides the player
         Object.Destroy(wall);
         Run(1f);
-        Assert.True(Count("RangerBullet") == 1 && Count("PlayerHit") == 1);
+        Assert.True(Count("RangerBullet") == 1 && Count("PlayerHit") == 1 && Copies("RangerBullet")[0] == null && Count("RangerHit") == 1);
         Assert.True(player.GetComponent<PlayerStatsTutorial>().curHealth == 2 && player.GetComponent<PlayerTutorial>().invulnerableState);
     }
 
