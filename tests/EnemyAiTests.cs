@@ -378,6 +378,23 @@ public class EnemyAiTests : EnemyScene
     }
 
     [Fact]
+    public void GroundEnemyTurnsOnceAtALedgeAndNotInTheAir()
+    {
+        Ground(0, 0, 10, 1, G);
+        var ai = Live(Ai<GroundEnemyAi>(0, 1.5f));
+        ai.reverseCheck = ai.transform.Find("L");  // not turned with it: still past the edge after the turn
+        ai.sprintSpeed = 5;
+        int turns = 0, dir = -1;
+        Action count = () => { if (ai.direction != dir) { turns++; dir = ai.direction; } };
+        Track(ai.transform, 90, count);
+        Assert.True(turns == 1 && ai.transform.position.x > min + 1);
+        ai.reverseCheck.localPosition = new Vector3(1, 0, 0);  // ahead again; a jump leaves it over nothing
+        ai.EnemyJump();
+        Track(ai.transform, 30, count);
+        Assert.Equal(1, turns);
+    }
+
+    [Fact]
     public void HeadlessGhostFacesAndThrowsItsHead()
     {
         var ghost = Ai<HeadlessGhost>(0, 1.5f);

@@ -83,9 +83,9 @@ public class GroundEnemyAi : MonoBehaviour
                 }
             }
 
-            if (!goStraight)
+            if (!goStraight && m_Grounded)
             {
-                direction *= -1;
+                direction = reverseCheck.position.x > transform.position.x ? -1 : 1;
             }
             m_Anim.SetInteger("moveDir", direction);
         }
