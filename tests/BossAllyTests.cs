@@ -231,6 +231,18 @@ public class BossAllyTests : TestScene
         Assert.True(anim.GetBool("BurstOn") || anim.GetBool("LaserOn") || anim.GetBool("PortalOn"));
     }
 
+    [Fact]
+    public void BullKingFacingLeftKeepsTheCamerasLeadOnceTheBattleStarts()
+    {
+        AccordionCamera cam = BullKingLevel(out _);
+        cam.hijackCamera = true;
+        BullKingBossAi boss = Boss();
+        boss.graphic.rotation = Quaternion.Euler(0f, 180f, 0f);
+        Driver.Run(2.5f);   // walks left distToWalk after walkTimer; the battle starts there
+        Assert.True(boss.transform.position.x < 12);
+        Assert.Equal(-12, cam.transform.position.x - boss.transform.position.x, 0);
+    }
+
     [Theory]
     [InlineData(0)]   // laser burst: BullKingAttack1 columns 20 apart, from 60 ahead of the camera
     [InlineData(1)]   // circle laser: a BullKingAttack2 turning at the bullet point

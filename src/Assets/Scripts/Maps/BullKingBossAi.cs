@@ -277,6 +277,7 @@ public class BullKingBossAi : NetworkBehaviour
                 {
                     if (transform.position.x <= stopOnSpotX)
                     {
+                        camDistFromBoss = accordionCam.transform.position.x - transform.position.x;
                         battleStart = true;
                     }
                 }
