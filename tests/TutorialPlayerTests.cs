@@ -126,10 +126,21 @@ public class TutorialPlayerTests : TestScene
         Assert.False(player.invulnerableState);
 
         player.DamagePlayer(5);
+        player.DamagePlayer(5);  // the same frame: the first hit's invulnerability holds
         Assert.Equal(-2, stats.curHealth);  // unlike the game's player, not held to the health left
         Assert.False(stats.alive);
         Assert.NotNull(GameObject.Find("PlayerDeath(Clone)"));
         Driver.Steps(2);
         Assert.True(p == null && GameObject.Find("_GM/GameOverUI").activeSelf);
+    }
+
+    [Fact]
+    public void ANewPlayerHitsWallSpikesThatAnInvulnerablePlayerLeftPassable()
+    {
+        Physics2D.IgnoreLayerCollision(8, 26);  // as a player destroyed while invulnerable leaves it
+        GameObject p = Tutorial();
+        Ground(3, 1.5f, 1, 2, 26);
+        Hold(KeyCode.D, 0.5f);
+        Assert.True(p.transform.position.x < 3);
     }
 }

@@ -34,6 +34,8 @@ public class PlayerTutorial : MonoBehaviour
         Physics2D.IgnoreLayerCollision(15, 16, false);
         Physics2D.IgnoreLayerCollision(8, 19, false);
         Physics2D.IgnoreLayerCollision(15, 19, false);
+        Physics2D.IgnoreLayerCollision(8, 26, false);
+        Physics2D.IgnoreLayerCollision(15, 26, false);
 
         invulnerableDuration = stats.invulnerableDuration;
 
@@ -97,7 +99,7 @@ public class PlayerTutorial : MonoBehaviour
 
     public void DamagePlayer(int damage)
     {
-        if (invulnerableState == false)
+        if (Time.time >= invulnerableEnd)
         {
 
             stats.LoseHealth(damage);

@@ -40,6 +40,8 @@ public class Player : MonoBehaviour
         Physics2D.IgnoreLayerCollision(8, 16, false);// Bullets
         Physics2D.IgnoreLayerCollision(15, 11, false);// I-States Enemies
         Physics2D.IgnoreLayerCollision(15, 16, false);// I-State Bullets
+        Physics2D.IgnoreLayerCollision(8, 26, false);// Wall Spikes
+        Physics2D.IgnoreLayerCollision(15, 26, false);// I-State Wall Spikes
         invulnerableDuration = stats.invulnerableDuration;
         platChar2D = GetComponent<PlatformerCharacter2D>();
 
@@ -123,7 +125,7 @@ public class Player : MonoBehaviour
     public void DamagePlayer(int damage)
     {
         // Non-invulnerability code
-        if (!invulnerableState)
+        if (Time.time >= invulnerableEnd)
         {
             if(damage > stats.curHealth)
             {
