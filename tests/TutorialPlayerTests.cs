@@ -86,6 +86,23 @@ public class TutorialPlayerTests : TestScene
     }
 
     [Fact]
+    public void EachJumpPressTakesOneExtraJump()
+    {
+        GameObject p = Tutorial();
+        p.GetComponent<PlayerStatsTutorial>().extraJumps = 2;
+        Driver.Step();
+        Tap(KeyCode.Space);
+        Driver.Run(0.2f);
+        for (int i = 0; i < 2; i++)  // a dash kick, then an extra jump
+        {
+            Tap(KeyCode.Space);
+            Driver.Run(0.3f);
+            Tap(KeyCode.Space);
+            Assert.True(p.GetComponent<Rigidbody2D>().velocity.y > 20);
+        }
+    }
+
+    [Fact]
     public void HeartsQiCardsDrowningAndDamageWorkAndAtNoHealthGameMasterTutorialEndsTheGame()
     {
         GameObject p = Tutorial();

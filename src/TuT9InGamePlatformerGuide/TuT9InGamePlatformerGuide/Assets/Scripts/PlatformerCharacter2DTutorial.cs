@@ -733,6 +733,8 @@ public class PlatformerCharacter2DTutorial : MonoBehaviour
 		m_Anim.SetBool("Ground", false);
 		// Add a vertical force to the player.
 		m_Rigidbody2D.velocity = Vector2.up * stats.jumpForce;
+		// one jump per press: the press's jump timer is used up
+		jumpTimer = -1;
 
 
 		dashAvailable = true;
