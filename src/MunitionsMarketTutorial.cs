@@ -263,6 +263,14 @@ public class MunitionsMarketTutorial : MonoBehaviour
             }
         }
 
+        for (int i = 0; i < winchesterCards.Count; i++)
+        {
+            if (winchesterCards[i].name == card)
+            {
+                winchesterCards.RemoveAt(i);
+            }
+        }
+
         for (int i = 0; i < statCards.Count; i++)
         {
             if (statCards[i].name == card)

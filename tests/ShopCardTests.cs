@@ -150,10 +150,10 @@ public class ShopCardTests : TestScene
 
         market.RemoveCard("Extended");
         market.RemoveCard("Renegade");
-        Assert.True(market.tommygunCards.Count == 0 && market.statCards.Count == 3);
+        Assert.True(market.tommygunCards.Count == 0 && market.statCards.Count == 2);
         stats.Weapon1 = Driver.Prefab("Revolver");
-        market.RemoveCard("Renegade");
-        Assert.Equal(2, market.statCards.Count);
+        market.RemoveCard("DashKing");
+        Assert.Single(market.statCards);
 
         market.OpenMunitions();
         Assert.True(market.munitionsParent.activeSelf);
@@ -179,7 +179,8 @@ public class ShopCardTests : TestScene
         Assert.Equal(new[] { "IronShirt", "Lever" }, Names(market.upgradeContents).OrderBy(n => n));
         Assert.Equal(new[] { "WinchesterDisplay" }, Names(display.transform));
         market.RemoveCard("Slug");
-        Assert.Empty(market.shotgunCards);
+        market.RemoveCard("Lever");
+        Assert.Empty(market.shotgunCards.Concat(market.winchesterCards));
         Assert.Empty(Driver.Errors);
     }
 

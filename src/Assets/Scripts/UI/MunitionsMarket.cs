@@ -380,72 +380,54 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < M8Cards.Count; i++)
                 if (M8Cards[i].name == card)
                     M8Cards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "Anvil")
         {
             for (int i = 0; i < AnvilCards.Count; i++)
                 if (AnvilCards[i].name == card)
                     AnvilCards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "FartGun")
         {
             for (int i = 0; i < FartGunCards.Count; i++)
                 if (FartGunCards[i].name == card)
                     FartGunCards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "RayGun")
         {
             for (int i = 0; i < RayGunCards.Count; i++)
                 if (RayGunCards[i].name == card)
                     RayGunCards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "FireCracker")
         {
             for (int i = 0; i < FireCrackerCards.Count; i++)
                 if (FireCrackerCards[i].name == card)
                     FireCrackerCards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "PiPa")
         {
             for (int i = 0; i < PiPaCards.Count; i++)
                 if (PiPaCards[i].name == card)
                     PiPaCards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "RainbowShooter")
         {
             for (int i = 0; i < RainbowShooterCards.Count; i++)
                 if (RainbowShooterCards[i].name == card)
                     RainbowShooterCards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "MaJiangLauncher")
         {
             for (int i = 0; i < MaJiangLauncherCards.Count; i++)
                 if (MaJiangLauncherCards[i].name == card)
                     MaJiangLauncherCards.RemoveAt(i);
-
-            return;
         }
         if (PlayerStats.instance.Weapon1.gameObject.name == "Winchester")
         {
             for (int i = 0; i < winchesterCards.Count; i++)
                 if (winchesterCards[i].name == card)
                     winchesterCards.RemoveAt(i);
-
-            return;
         }
         // Golden Revolver
         if (PlayerStats.instance.Weapon1.gameObject.name == "GoldenRevolver")
@@ -453,8 +435,6 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < goldenRevolverCards.Count; i++)
                 if (goldenRevolverCards[i].name == card)
                     goldenRevolverCards.RemoveAt(i);
-
-            return;
         }
 
         // Grenade Launcher
@@ -463,8 +443,6 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < grenadeLauncherCards.Count; i++)
                 if (grenadeLauncherCards[i].name == card)
                     grenadeLauncherCards.RemoveAt(i);
-
-            return;
         }
 
         // RPG
@@ -473,8 +451,6 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < RPGCards.Count; i++)
                 if (RPGCards[i].name == card)
                     RPGCards.RemoveAt(i);
-
-            return;
         }
 
         // Shotgun
@@ -483,8 +459,6 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < shotgunCards.Count; i++)
                 if (shotgunCards[i].name == card)
                     shotgunCards.RemoveAt(i);
-
-            return;
         }
 
         // Throwing Knife
@@ -493,8 +467,6 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < throwingKnifeCards.Count; i++)
                 if (throwingKnifeCards[i].name == card)
                     throwingKnifeCards.RemoveAt(i);
-
-            return;
         }
 
         // Tommygun
@@ -503,8 +475,6 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < tommygunCards.Count; i++)
                 if (tommygunCards[i].name == card)
                     tommygunCards.RemoveAt(i);
-
-            return;
         }
 
         // Qi Blaster
@@ -513,11 +483,9 @@ public class MunitionsMarket : MonoBehaviour
             for (int i = 0; i < qiBlasterCards.Count; i++)
                 if (qiBlasterCards[i].name == card)
                     qiBlasterCards.RemoveAt(i);
-
-            return;
         }
 
-        // fallback — remove from stat cards
+        // stat cards are offered with every weapon
         for (int i = 0; i < statCards.Count; i++)
         {
             if (statCards[i].name == card)
