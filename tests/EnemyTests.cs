@@ -303,4 +303,22 @@ public class EnemyTests : EnemyScene
         Assert.Equal(drown, player.GetComponent<PlatformerCharacter2D>().drowning);
         Assert.Empty(Driver.Errors);
     }
+
+    // ---- sight ----
+
+    [Fact]
+    public void FindClosestForgetsThePlayerAndTheEnemyItNoLongerSees()
+    {
+        Host();
+        GameObject player = Target(5, 0);
+        Enemy enemy = Live(Scenes.Enemy(-5, 0));
+        FindClosest eyes = Eyes(new GameObject("Eyes")), allyEyes = Eyes(new GameObject("AllyEyes"));
+        (allyEyes.findPlayerSighted, allyEyes.findEnemySighted, allyEyes.m_WhatCanSee) = (false, true, 1 << Scenes.EnemyLayer);
+        Driver.Steps(2);
+        Assert.True(eyes.closestPlayer == player && allyEyes.closestEnemy != null);
+        player.transform.position = new Vector3(50, 0, 0);  // out of sight range
+        enemy.transform.position = new Vector3(-50, 0, 0);
+        Driver.Steps(2);
+        Assert.True(eyes.closestPlayer == null && allyEyes.closestEnemy == null);
+    }
 }

@@ -106,6 +106,7 @@ public class FindClosest : NetworkBehaviour
         GameObject[] playerList;
         playerList = GameObject.FindGameObjectsWithTag("Player");
         float closest = Mathf.Infinity;
+        closestPlayer = null;
         Vector3 position = castFromTarget.position;
         foreach (GameObject potentialTarget in playerList)
         {
@@ -134,6 +135,7 @@ public class FindClosest : NetworkBehaviour
         GameObject[] playerList;
         playerList = GameObject.FindGameObjectsWithTag("EnemyBody");
         float closest = Mathf.Infinity;
+        closestEnemy = null;
         Vector3 position = castFromTarget.position;
         foreach (GameObject potentialTarget in playerList)
         {
