@@ -155,9 +155,6 @@ public class TutorialPlayerTests : TestScene
     public void ANewPlayerHitsWallSpikesThatAnInvulnerablePlayerLeftPassable()
     {
         Physics2D.IgnoreLayerCollision(8, 26);  // as a player destroyed while invulnerable leaves it
-        GameObject p = Tutorial();
-        Ground(3, 1.5f, 1, 2, 26);
-        Hold(KeyCode.D, 0.5f);
-        Assert.True(p.transform.position.x < 3);
+        RunIntoAWallSpike(Tutorial());
     }
 }
