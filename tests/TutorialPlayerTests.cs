@@ -86,6 +86,23 @@ public class TutorialPlayerTests : TestScene
     }
 
     [Fact]
+    public void EachJumpPressTakesOneExtraJump()
+    {
+        GameObject p = Tutorial();
+        p.GetComponent<PlayerStatsTutorial>().extraJumps = 2;
+        Driver.Step();
+        Tap(KeyCode.Space);
+        Driver.Run(0.2f);
+        for (int i = 0; i < 2; i++)  // a dash kick, then an extra jump
+        {
+            Tap(KeyCode.Space);
+            Driver.Run(0.3f);
+            Tap(KeyCode.Space);
+            Assert.True(p.GetComponent<Rigidbody2D>().velocity.y > 20);
+        }
+    }
+
+    [Fact]
     public void HeartsQiCardsDrowningAndDamageWorkAndAtNoHealthGameMasterTutorialEndsTheGame()
     {
         GameObject p = Tutorial();
@@ -126,10 +143,18 @@ public class TutorialPlayerTests : TestScene
         Assert.False(player.invulnerableState);
 
         player.DamagePlayer(5);
+        player.DamagePlayer(5);  // the same frame: the first hit's invulnerability holds
         Assert.Equal(-2, stats.curHealth);  // unlike the game's player, not held to the health left
         Assert.False(stats.alive);
         Assert.NotNull(GameObject.Find("PlayerDeath(Clone)"));
         Driver.Steps(2);
         Assert.True(p == null && GameObject.Find("_GM/GameOverUI").activeSelf);
+    }
+
+    [Fact]
+    public void ANewPlayerHitsWallSpikesThatAnInvulnerablePlayerLeftPassable()
+    {
+        Physics2D.IgnoreLayerCollision(8, 26);  // as a player destroyed while invulnerable leaves it
+        RunIntoAWallSpike(Tutorial());
     }
 }
