@@ -51,18 +51,22 @@ public class ExplosiveMoveTrail : MonoBehaviour {
             if (transform.position.x > accordionCamera.transform.position.x + 62)
             {
                 Destroy(gameObject);
+                return;
             }
             if (transform.position.x < accordionCamera.transform.position.x - 62)
             {
                 Destroy(gameObject);
+                return;
             }
             if (transform.position.y > accordionCamera.transform.position.y + 40)
             {
                 Destroy(gameObject);
+                return;
             }
             if (transform.position.y < accordionCamera.transform.position.y - 40)
             {
                 Destroy(gameObject);
+                return;
             }
 
         }
