@@ -190,12 +190,16 @@ public class WeaponTests : TestScene
         Assert.True(!gun.m_Anim.GetBool("KnifeAvailable") && gun.m_Anim.GetBool("ThrowKnife") && Playing("Swoosh") && Count("Bullet") == 1);
     }
 
-    [Fact]
-    public void MaJiangLauncherCyclesItsTileBullets()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void MaJiangLauncherCyclesItsTileBullets(bool audio)
     {
         var player = StartLevel1();
+        if (!audio) AudioManager.instance = null;   // a scene without one
         GameObject[] tiles = Enumerable.Range(0, 3).Select(i => { GameObject t = Mark(Scenes.BulletPrefab()); t.name = "Tile" + i; return t; }).ToArray();
-        Live(Gun<MaJiangLauncher>(player, "BulletPrefabs", tiles)).fireRate = 1;
+        var gun = Live(Gun<MaJiangLauncher>(player, "BulletPrefabs", tiles));
+        (gun.fireRate, gun.soundToPlay) = (1, "Shot");
         Aim(player, 10, 8);
         Hold(0.7f);
         Assert.Equal("Tile0 Tile1 Tile2 Tile0".Split(' ').Select(n => n + "(Clone)"), Spawned.all.Select(g => g.name).Where(n => n.StartsWith("Tile")));

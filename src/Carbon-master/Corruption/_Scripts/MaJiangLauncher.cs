@@ -52,7 +52,7 @@ public class MaJiangLauncher : MonoBehaviour
 
   private void Shoot()
   {
-    if (!string.IsNullOrEmpty(soundToPlay))
+    if (!string.IsNullOrEmpty(soundToPlay) && audioManager != null)
     {
       audioManager.PlaySound(soundToPlay);
     }
