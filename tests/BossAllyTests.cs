@@ -16,8 +16,6 @@ public class BossAllyTests : TestScene
 
     // ---- scene pieces ----
 
-    static void Host() { new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost(); }
-
     // A prefab tagged with its own name, so that its copies can be found by tag.
     static GameObject Prefab(string name)
     {

@@ -13,8 +13,6 @@ public abstract class EnemyScene : TestScene
     protected const int G = Scenes.GroundLayer;
     protected static readonly LayerMask GroundMask = 1 << G, Sight = (1 << 8) | (1 << G);
 
-    protected static void Host() { new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost(); }
-
     // A player as the enemies see it: tagged, on the Player layer, a 1x2 box on a kinematic body.
     protected static GameObject Target(float x, float y)
     {

@@ -137,7 +137,7 @@ public class GameFlowTests : TestScene
     [InlineData(100, false, false)]
     public void NetworkSpawnerOnTheServerSpawnsByChanceAndGoes(int probability, bool spawned, bool server = true)
     {
-        if (server) new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost();
+        if (server) Host();
         var spawner = Obj("Spawner").AddComponent<NetworkSpawner>();
         spawner.objectToSpawn = Driver.Prefab("Crate");
         spawner.spawnProbability = probability;

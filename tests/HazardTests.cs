@@ -230,7 +230,7 @@ public class HazardTests : TestScene
     [InlineData(null, null)] // not the server: nothing
     public void FindClosestFindsOnTheServerAndAimAtTurns(string mode, string expected)
     {
-        if (mode != null) new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost();
+        if (mode != null) Host();
         Ground(2, 0, 1, 4, Scenes.GroundLayer); // a wall hides what is right of it
         foreach (var (name, x, y) in new[] { ("Near", 4f, 0f), ("Far", -10f, 3f), ("Mid", -6f, 0f) })
         {

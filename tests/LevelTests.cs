@@ -24,8 +24,6 @@ public class LevelTests : TestScene
 
     static GameObject Tagged(string name, string tag) { GameObject p = Prefab(name); p.tag = tag; return p; }
 
-    static void Host() { new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost(); }
-
     // An enemy prefab laid out as Scenes.Enemy lays one out.
     static GameObject EnemyPrefab()
     {

@@ -51,6 +51,9 @@ public abstract class TestScene : IDisposable
         return GameObject.FindGameObjectWithTag("Player");
     }
 
+    // A host (server and local client) with a plain NetworkManager, for the networked scripts that act only on a server.
+    protected static void Host() { new GameObject("NetworkManager").AddComponent<NetworkManager>().StartHost(); }
+
     // Level2 as SceneLoader.LoadNextLevel opens it: a camera, ground, its spawn point and the Respawner that places
     // the players carried over.
     static void Level2()
