@@ -49,9 +49,8 @@ public class CowboyMonkArm : MonoBehaviour
         if (closest != null)
         {
             Vector3 vectorLeftOrRight = closest.transform.position - objects.sightLine.position;
-            Vector3 vectorLeftOrRight2 = closest.transform.position - objects.sightLine.position;
             RaycastHit2D hit = Physics2D.Raycast(objects.sightLine.position,
-                vectorLeftOrRight2, sightRange, m_WhatCanSee);
+                vectorLeftOrRight, sightRange, m_WhatCanSee);
             Debug.DrawRay(objects.barrelStart.position,
                 closest.transform.position - objects.barrelStart.position, Color.green);
             Vector3 pointToLook = closest.transform.position - objects.barrelStart.position;
@@ -124,7 +123,7 @@ public class CowboyMonkArm : MonoBehaviour
     }
     private IEnumerator Shooting()
     {
-        GameObject bullet = Instantiate(objects.BulletPrefab, objects.barrelEnd.transform.position,
+        Instantiate(objects.BulletPrefab, objects.barrelEnd.transform.position,
             Quaternion.Euler(0, 0, barrelAimZ));
         if (playSound)
         {

@@ -166,7 +166,7 @@ public class AlienAstronautAi : NetworkBehaviour
         for (int i = 0; i < 3; i++)
         {
             // Creates the bullet locally
-            GameObject bullet = (GameObject)Instantiate(AstronautGun, barrelEnd.position, barrelEnd.transform.rotation);
+            GameObject bullet = Instantiate(AstronautGun, barrelEnd.position, barrelEnd.transform.rotation);
 
             // Random spots to throw, kept within the bomb height range around the camera
             float throwSpotX = transform.position.x + Random.Range(0, 15);
@@ -181,11 +181,11 @@ public class AlienAstronautAi : NetworkBehaviour
         objects.m_Anim.SetTrigger("Shoot");
     }
 
-    [ClientRpcAttribute]
+    [ClientRpc]
     void RpcShot(Vector2 throwSpot)
     {
         // Creates the bullet locally
-        GameObject bullet = (GameObject)Instantiate(BulletPrefab, barrelEnd.position, barrelEnd.transform.rotation);
+        GameObject bullet = Instantiate(BulletPrefab, barrelEnd.position, barrelEnd.transform.rotation);
 
         bullet.GetComponent<AstronautBomb>().destination = throwSpot;
 

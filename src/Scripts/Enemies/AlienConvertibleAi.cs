@@ -226,7 +226,7 @@ public class AlienConvertibleAi : NetworkBehaviour
     void RpcShot()
     {
         // Creates the bullet locally
-        GameObject bullet = (GameObject)Instantiate(BulletPrefab, barrelEnd.position, barrelEnd.transform.rotation);
+        Instantiate(BulletPrefab, barrelEnd.position, barrelEnd.transform.rotation);
 
         m_Anim.SetTrigger("Shoot");
     }
