@@ -57,17 +57,17 @@ public class GameMaster : MonoBehaviour
             }
         }
 
-        Transform gameObjects = GameObject.Find("UIOverlay").transform;
-        uiMenu = gameObjects.Find("Menu");
-        UIAnim = gameObjects.GetComponent<Animator>();
-        enemyKillText = gameObjects.Find("EnemyKill").GetComponent<Text>();
-        if (enemyCounterOn && gameObjects.Find("EnemiesLeft").gameObject != null)
+        Transform uiOverlay = GameObject.Find("UIOverlay").transform;
+        uiMenu = uiOverlay.Find("Menu");
+        UIAnim = uiOverlay.GetComponent<Animator>();
+        enemyKillText = uiOverlay.Find("EnemyKill").GetComponent<Text>();
+        if (enemyCounterOn && uiOverlay.Find("EnemiesLeft").gameObject != null)
         {
-            gameObjects.Find("EnemiesLeft").gameObject.SetActive(true);
+            uiOverlay.Find("EnemiesLeft").gameObject.SetActive(true);
         }
         else
         {
-            gameObjects.Find("EnemiesLeft").gameObject.SetActive(false);
+            uiOverlay.Find("EnemiesLeft").gameObject.SetActive(false);
         }
 
         // Sets a random time of day
@@ -209,18 +209,18 @@ public class GameMaster : MonoBehaviour
         Instantiate(deathPrefab, player.transform.position, transform.rotation);
         player.gameObject.GetComponent<PlayerSetup>().PlayerDeath();
     }
-    public static void KILLEnemy(Enemy enemy, string y, int shakeSize) 
+    public static void KILLEnemy(Enemy enemy, string qiGainName, int shakeSize) 
     {
-        gm._KILLEnemy(enemy, y, shakeSize);
+        gm._KILLEnemy(enemy, qiGainName, shakeSize);
     }
-    public void _KILLEnemy(Enemy _enemy, string y, int shakeSize)
+    public void _KILLEnemy(Enemy _enemy, string qiGainName, int shakeSize)
     {
         audioManager.PlaySound(_enemy.deathSoundName);
         foreach (PlayerStats player in allPlayerStats)
         {
             if (player != null)
             {
-                player.increaseQi(_enemy.qiDrop, y);
+                player.increaseQi(_enemy.qiDrop, qiGainName);
             }
         }
         audioManager.PlaySound("Money");
@@ -238,7 +238,7 @@ public class GameMaster : MonoBehaviour
         playerStats.KillEnemy(_enemy);
 
         // Shows what enemy killed
-        enemyKillText.text = y;
+        enemyKillText.text = qiGainName;
         UIAnim.SetTrigger("EnemyKilled");
 
         // Adrenaline rush type bullets
