@@ -192,17 +192,17 @@ public class NetworkManagerLobby : NetworkManager
         return true;
     }
 
-    public void StartGame(int i)
+    public void StartGame(int zoneChoice)
     {
         if (SceneManager.GetActiveScene().path == menuScene)
         {
             if (!IsReadyToStart()) {return;}
 
-            if (i == 0)
+            if (zoneChoice == 0)
             {
                 ServerChangeScene("Level1");
             } 
-            else if (i == 1)
+            else if (zoneChoice == 1)
             {
                 ServerChangeScene("A49Level1");
             }
