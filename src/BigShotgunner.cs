@@ -175,7 +175,7 @@ public class BigShotgunner : NetworkBehaviour
             if (findClosest.closestPlayer !=null) 
             {
                 Vector3 pointToLookOrHide = findClosest.closestPlayer.transform.position - sightLine.position;
-                float leftORRightF = pointToLookOrHide.magnitude;
+                float distanceToPlayer = pointToLookOrHide.magnitude;
 
                 Vector3 pointToLook = findClosest.closestPlayer.transform.position - barrelStart.position;
                 pointToLook.Normalize();
@@ -183,7 +183,7 @@ public class BigShotgunner : NetworkBehaviour
 
                 Vector3 leftOrRight = findClosest.closestPlayer.transform.position - sightLine.position;
                 leftOrRight.Normalize();
-                if (leftORRightF <= findClosest.sightRange || shooting == true)
+                if (distanceToPlayer <= findClosest.sightRange || shooting == true)
                 {
                     Aim(leftOrRight, barrelAimZ, true);
                     if (bulletLoaded == true)

@@ -38,7 +38,7 @@ public class EnemySpawner : MonoBehaviour
         }
         if (enemyObject.GetComponent<BigShotgunner>() != null)
         {
-            BigShotgunner enemySasquatch = enemyObject.GetComponent<BigShotgunner>();
+            BigShotgunner enemyShotgunner = enemyObject.GetComponent<BigShotgunner>();
         }
 
         if (enemyObject.GetComponent<Billy>() != null)
