@@ -117,10 +117,10 @@ public class AlienConvertibleAi : NetworkBehaviour
                 Vector3 distance = (findClosest.closestPlayer.transform.position) - sightLine.position;
                 float actualRadius = distance.magnitude;
 
-                Vector3 distance2 = (findClosest.closestPlayer.transform.position) - barrelStart.position;
-                distance2.Normalize();
+                Vector3 pointToLook = (findClosest.closestPlayer.transform.position) - barrelStart.position;
+                pointToLook.Normalize();
 
-                float barrelAimZ = Mathf.Atan2(distance2.y, distance2.x) * Mathf.Rad2Deg;
+                float barrelAimZ = Mathf.Atan2(pointToLook.y, pointToLook.x) * Mathf.Rad2Deg;
 
                 Vector3 leftOrRight = findClosest.closestPlayer.transform.position - sightLine.position;
                 leftOrRight.Normalize();
