@@ -109,10 +109,10 @@ public class Deck : MonoBehaviour
     public void RemoveCardFromDeck(GameObject go)
     {
         int spotInDeck = 0;
-        Transform transform = go.transform.parent;
+        Transform parent = go.transform.parent;
         for (int i = 0; i < deckSize; i++)
         {
-            if (transform.GetChild(i).gameObject == go)
+            if (parent.GetChild(i).gameObject == go)
             {
                 break;
             }
