@@ -51,7 +51,7 @@ public class ArenaProjectileLauncher : MonoBehaviour
         Vector2 velocity = CalculateVelocity(sasWithCannon.closest.transform.position, shootPoint.position, timeToTarget);
         shootPoint.transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg);
 
-        Rigidbody2D bullet = Instantiate(bulletPrefabs, shootPoint.position, Quaternion.identity) as Rigidbody2D;
+        Rigidbody2D bullet = Instantiate(bulletPrefabs, shootPoint.position, Quaternion.identity);
         bullet.velocity = velocity;
         }
 

@@ -116,7 +116,7 @@ public class ArenaRangerArm : MonoBehaviour
 
     IEnumerator Shooting()
     {
-        GameObject Bullet = Instantiate(BulletPrefab, barrelEnd.position, barrelEnd.transform.rotation);
+        Instantiate(BulletPrefab, barrelEnd.position, barrelEnd.transform.rotation);
 
         audioManager.PlaySound(weaponShootSound);
         

@@ -27,7 +27,7 @@ public class HeadlessGhost : MonoBehaviour
 
     void Start()
     {
-        ogHeadPosition = (Vector2)objects.headHitbox.transform.position;
+        ogHeadPosition = objects.headHitbox.transform.position;
     }
 
 
