@@ -21,20 +21,20 @@ public class GunRotation: MonoBehaviour
             controllerManager = transform.root.GetComponent<PlatformerCharacter2D>().controllerManager;
         }
 
-        Transform parentCacheClassFix;
-        parentCacheClassFix = transform.root;
+        Transform root;
+        root = transform.root;
 
         //grab what plat2d we're using
         if (!tutorial)
         {
-            if (parentCacheClassFix.GetComponent<PlatformerCharacter2D>() != null)
+            if (root.GetComponent<PlatformerCharacter2D>() != null)
             {
-                plat2D = parentCacheClassFix.GetComponent<PlatformerCharacter2D>();
+                plat2D = root.GetComponent<PlatformerCharacter2D>();
             }
         }
         else
         {
-            plat2DTutorial = parentCacheClassFix.GetComponent<PlatformerCharacter2DTutorial>();
+            plat2DTutorial = root.GetComponent<PlatformerCharacter2DTutorial>();
         }
     }
 
