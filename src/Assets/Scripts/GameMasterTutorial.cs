@@ -192,15 +192,15 @@ public class GameMasterTutorial : MonoBehaviour
     }
 
     // EVIL MEN
-    public static void KILLEnemy(EnemyTutorial enemy, string y, int shakeSize)
+    public static void KILLEnemy(EnemyTutorial enemy, string qiGainName, int shakeSize)
     {
-        gm._KILLEnemy(enemy, y, shakeSize);
+        gm._KILLEnemy(enemy, qiGainName, shakeSize);
     }
 
-    public void _KILLEnemy(EnemyTutorial _enemy, string y, int shakeSize)
+    public void _KILLEnemy(EnemyTutorial _enemy, string qiGainName, int shakeSize)
     {
         audioManager.PlaySound(_enemy.deathSoundName);
-        playerStats.increaseQi(_enemy.qiDrop, y);
+        playerStats.increaseQi(_enemy.qiDrop, qiGainName);
         audioManager.PlaySound("Money");
 
         // headless techniques
@@ -212,7 +212,7 @@ public class GameMasterTutorial : MonoBehaviour
         Instantiate(_enemy.deathParticles, _enemy.transform.position, Quaternion.identity);
         Destroy(_enemy.gameObject);
 
-        enemyKillText.text = y;
+        enemyKillText.text = qiGainName;
         UIAnim.SetTrigger("EnemyKilled");
 
         // self kill activate
