@@ -132,12 +132,12 @@ public class FindClosest : NetworkBehaviour
     }
     GameObject FindClosestEnemy()
     {
-        GameObject[] playerList;
-        playerList = GameObject.FindGameObjectsWithTag("EnemyBody");
+        GameObject[] enemyList;
+        enemyList = GameObject.FindGameObjectsWithTag("EnemyBody");
         float closest = Mathf.Infinity;
         closestEnemy = null;
         Vector3 position = castFromTarget.position;
-        foreach (GameObject potentialTarget in playerList)
+        foreach (GameObject potentialTarget in enemyList)
         {
             Vector3 directionToTarget = potentialTarget.transform.position - position;
             RaycastHit2D rayHit = Physics2D.Raycast(position, directionToTarget, sightRange, m_WhatCanSee);
