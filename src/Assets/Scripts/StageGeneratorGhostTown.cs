@@ -563,8 +563,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + 2, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + 2, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -581,8 +581,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + platHeight + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + platHeight + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -595,8 +595,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + 2, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + 2, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -822,8 +822,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + platHeight + 3, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + platHeight + 3, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -836,8 +836,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(platformCenter, platformBottomRightCorner.y + 2, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(platformCenter, platformBottomRightCorner.y + 2, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -1575,8 +1575,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
 
                 if (platNum == thirdEnemyPlat)
                 {
-                    GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(startPlat.x + platLength / 2, startPlat.y + 1, 0), transform.rotation);
-                    EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                    GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(startPlat.x + platLength / 2, startPlat.y + 1, 0), transform.rotation);
+                    EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                     enemySpawner.mobile = false;
                     totalQi -= 1;
                 }
@@ -1832,8 +1832,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat1 + 3, endPlat1 - 3), firstPlatform + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat1 + 3, endPlat1 - 3), firstPlatform + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -2241,8 +2241,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                         }
                         else
                         {
-                            GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneCenter - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + 2, 0), transform.rotation);
-                            EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                            GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneCenter - bottomLeftCorner.x) / 2 + bottomLeftCorner.x, bottomLeftCorner.y + 2, 0), transform.rotation);
+                            EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                             enemySpawner.mobile = false;
                             totalQi -= 1;
                         }
@@ -2257,8 +2257,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                         }
                         else
                         {
-                            GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - zoneCenter) / 2 + zoneCenter, bottomLeftCorner.y + 2, 0), transform.rotation);
-                            EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                            GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((zoneEndingSpot.x - zoneCenter) / 2 + zoneCenter, bottomLeftCorner.y + 2, 0), transform.rotation);
+                            EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                             enemySpawner.mobile = false;
                             totalQi -= 1;
                         }
@@ -2274,8 +2274,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat1 + 3, endPlat1 - 3), firstPlatform + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat1 + 3, endPlat1 - 3), firstPlatform + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -2290,8 +2290,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat2 + 3, endPlat2 - 3), secondPlatform + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat2 + 3, endPlat2 - 3), secondPlatform + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -2306,8 +2306,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat3 + 3, endPlat3 - 3), thirdPlatform + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(startPlat3 + 3, endPlat3 - 3), thirdPlatform + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -2475,8 +2475,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(leftSide + 3, rightSide - 3), firstPlatform + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(leftSide + 3, rightSide - 3), firstPlatform + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -2492,8 +2492,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(leftOpposite + 3, rightOpposite - 3), secondPlatform + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(leftOpposite + 3, rightOpposite - 3), secondPlatform + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -2566,8 +2566,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                         }
                         else
                         {
-                            GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(currentBottomLeft.x + 3, currentBottomLeft.x + length - 3), currentBottomLeft.y + 1, 0), transform.rotation);
-                            EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                            GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(currentBottomLeft.x + 3, currentBottomLeft.x + length - 3), currentBottomLeft.y + 1, 0), transform.rotation);
+                            EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                             enemySpawner.mobile = false;
                             totalQi -= 1;
                         }
@@ -2853,8 +2853,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                     }
                     else
                     {
-                        GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(poleFour + 2, platCenter - 2), thirdPlat + 1, 0), transform.rotation);
-                        EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                        GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3(Random.Range(poleFour + 2, platCenter - 2), thirdPlat + 1, 0), transform.rotation);
+                        EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                         enemySpawner.mobile = false;
                         totalQi -= 1;
                     }
@@ -2982,8 +2982,8 @@ public class StageGeneratorGhostTown : MonoBehaviour
                 }
                 else
                 {
-                    GameObject kickerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((firstPlatEnd.x + firstPlatStart.x) / 2, firstPlatEnd.y + 2, 0), transform.rotation);
-                    EnemySpawner enemySpawner = kickerSpawner.GetComponent<EnemySpawner>();
+                    GameObject riflerSpawner = Instantiate(enemyTile.riflerSpawner, new Vector3((firstPlatEnd.x + firstPlatStart.x) / 2, firstPlatEnd.y + 2, 0), transform.rotation);
+                    EnemySpawner enemySpawner = riflerSpawner.GetComponent<EnemySpawner>();
                     enemySpawner.mobile = false;
                     totalQi -= 1;
                 }
