@@ -3433,10 +3433,10 @@ public class StageGeneratorGhostTown : MonoBehaviour
 
         if (spawnEnemies && enemyType == 1)
         {
-            GameObject shotgunnerSpawner = Instantiate(enemyTile.sasquatchSpawner, new Vector3(endTwo.x - 3, endTwo.y + 2, 0), transform.rotation);
-            EnemySpawner enemySpawner = shotgunnerSpawner.GetComponent<EnemySpawner>();
-            enemySpawner.rightPatrolX = shotgunnerSpawner.transform.position;
-            enemySpawner.leftPatrolX = new Vector2(startTwo.x + 3, shotgunnerSpawner.transform.position.y);
+            GameObject sasquatchSpawner = Instantiate(enemyTile.sasquatchSpawner, new Vector3(endTwo.x - 3, endTwo.y + 2, 0), transform.rotation);
+            EnemySpawner enemySpawner = sasquatchSpawner.GetComponent<EnemySpawner>();
+            enemySpawner.rightPatrolX = sasquatchSpawner.transform.position;
+            enemySpawner.leftPatrolX = new Vector2(startTwo.x + 3, sasquatchSpawner.transform.position.y);
             totalQi -= 1;
         }
     }
@@ -3524,7 +3524,7 @@ public class StageGeneratorGhostTown : MonoBehaviour
 
         if (spawnEnemies)
         {
-            GameObject shotgunnerSpawner = Instantiate(enemyTile.jiangShiSpawner, new Vector3(innerTwoStart.x - 4, dipTopRight.y + 2, 0), transform.rotation);
+            GameObject jiangShiSpawner = Instantiate(enemyTile.jiangShiSpawner, new Vector3(innerTwoStart.x - 4, dipTopRight.y + 2, 0), transform.rotation);
             totalQi -= 1;
         }
     }
