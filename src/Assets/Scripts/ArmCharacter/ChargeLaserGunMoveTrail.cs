@@ -101,7 +101,7 @@ public class ChargeLaserGunMoveTrail : MonoBehaviour
                         length = i;
                         bodyDmg = (int)(bodyDmg * sizeModifier);
                         colliders[i].transform.GetComponent<BodyDamaged>().dmgEnemy(bodyDmg);
-                        var clone = (GameObject)Instantiate(bodyDmgPrefab, transform.position, Quaternion.Euler(0, 0, 0));
+                        var clone = Instantiate(bodyDmgPrefab, transform.position, Quaternion.Euler(0, 0, 0));
                         clone.GetComponent<UnityEngine.UI.Text>().text = bodyDmg.ToString();
                         DestroyProjectile();
                     }
@@ -110,7 +110,7 @@ public class ChargeLaserGunMoveTrail : MonoBehaviour
                         length = i;
                         headshotDmg = (int)(headshotDmg * sizeModifier);
                         colliders[i].transform.GetComponent<HeadDamaged>().dmgEnemy(headshotDmg);
-                        var clone = (GameObject)Instantiate(headDmgPrefab, transform.position, Quaternion.Euler(0, 0, 0));
+                        var clone = Instantiate(headDmgPrefab, transform.position, Quaternion.Euler(0, 0, 0));
                         clone.GetComponent<UnityEngine.UI.Text>().text = headshotDmg.ToString();
                         DestroyProjectile();
                     }
