@@ -536,8 +536,8 @@ public class A49ProceduralLevelMaker : NetworkBehaviour
                     secondTier3Killed = true;
                     xZone = (int) nextMiniZoneSpotX + gapsBetweenMiniZones; // to next spot...last minizone spot + gaps
                     GameObject shop1 = Instantiate(shopZone, new Vector3(xZone, height, 0), transform.rotation);
-                    ShopZone shript = shop1.GetComponent<ShopZone>();
-                    shript.upgrades = true;
+                    ShopZone shopScript = shop1.GetComponent<ShopZone>();
+                    shopScript.upgrades = true;
                     xZone = (int)shop1.transform.Find("EndSpot").position.x + incrementPerZone;
                     accordionCam.hijackCamera = false;
                     StartCoroutine(MakeBossZone());
