@@ -23,7 +23,7 @@ public class PlatSpawner : MonoBehaviour
     private void SpawnPlat()
     {
         nextSpawn = Time.time + spawnInterval;
-        PlatformOnTrack plat = (Instantiate(mobilePlat, transform.position, transform.rotation).GetComponent<PlatformOnTrack>() as PlatformOnTrack) ;
+        PlatformOnTrack plat = Instantiate(mobilePlat, transform.position, transform.rotation).GetComponent<PlatformOnTrack>();
         plat.left = left;
         plat.right = right;
         plat.up = up;
