@@ -264,9 +264,9 @@ public class BullKingBossAi : NetworkBehaviour
 
                 if (lastReset != null)
                 {
-                    foreach (PlayerStats find in GameMaster.gm.allPlayerStats)
+                    foreach (PlayerStats playerStats in GameMaster.gm.allPlayerStats)
                     {
-                        find.GetComponent<PlatformerCharacter2D>().lastLandPosition = lastReset.position;
+                        playerStats.GetComponent<PlatformerCharacter2D>().lastLandPosition = lastReset.position;
                     }
                 }
                 
