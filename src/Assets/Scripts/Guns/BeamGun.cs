@@ -31,7 +31,7 @@ public class BeamGun : MonoBehaviour
         if(audioManager == null) {
             Debug.LogError("No audio manager");
         }
-        GameObject UIOve = GameObject.Find("UIOverlay");
+        GameObject UIOverlay = GameObject.Find("UIOverlay");
 
         player = transform.root;
         plat2D = player.GetComponent<PlatformerCharacter2D>();
