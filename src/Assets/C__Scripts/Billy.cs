@@ -277,7 +277,7 @@ public class Billy : NetworkBehaviour
 
         RpcDynamiteAnim(0, true);
 
-        yield return new WaitForSeconds(k_GroundedRadius);
+        yield return new WaitForSeconds(.2f);
 
         RpcDynamiteAnim(1, true);
 
@@ -297,7 +297,7 @@ public class Billy : NetworkBehaviour
 
         RpcDynamiteAnim(0, false);
 
-        yield return new WaitForSeconds(k_GroundedRadius);
+        yield return new WaitForSeconds(.2f);
 
         throwingDynamite = false;
 
