@@ -49,7 +49,7 @@ public class BullKingPortal : NetworkBehaviour
     [ClientRpc]
     void RpcSpawnSkull(float aim)
     {
-        GameObject Skull = Instantiate(skull, transform.position, Quaternion.Euler(0, 0, aim)) as GameObject;
+        GameObject Skull = Instantiate(skull, transform.position, Quaternion.Euler(0, 0, aim));
         if (transform.rotation.y == 1f)
         {
             Skull.transform.Find("SkullSprite").rotation = Quaternion.Euler(0, 0, 0);
