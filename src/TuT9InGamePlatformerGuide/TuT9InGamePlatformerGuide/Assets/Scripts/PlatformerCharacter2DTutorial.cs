@@ -135,7 +135,7 @@ public class PlatformerCharacter2DTutorial : MonoBehaviour
 		canClimbR = false;
 		onMovingPlat = false;
 		// The player is grounded if a circlecast to the groundcheck position hits anything designated as ground
-		Collider2D[] colliders = Physics2D.OverlapCircleAll((Vector2)m_GroundCheck.position, k_GroundedRadius, m_WhatIsGround);
+		Collider2D[] colliders = Physics2D.OverlapCircleAll(m_GroundCheck.position, k_GroundedRadius, m_WhatIsGround);
 		for (int i = 0; i < colliders.Length; i++)
 		{
 			if (colliders[i].gameObject != gameObject)
