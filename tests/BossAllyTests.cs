@@ -4,10 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 9: the Bull King, the beam robot, the sasquatches, the bee hive, the cowboy ghost and the spirit horse.
+// The Bull King, the beam robot, the sasquatches, the bee hive, the cowboy ghost and the spirit horse.
 public class BossAllyTests : TestScene
 {
-    // Every job here runs clean: no script throws.
+    // Every test here runs clean: no script throws.
     public BossAllyTests() { scriptsRunClean = true; }
 
     static readonly LayerMask GroundOnly = 1 << Scenes.GroundLayer;

@@ -6,7 +6,7 @@ using UnityEngine.Tilemaps;
 using Xunit;
 using static WeaponTests;
 
-// The enemies' weapons, the level's hazards and targeting (issue 7, jobs 7 and 8).
+// The enemies' weapons, the level's hazards and targeting.
 public class HazardTests : TestScene
 {
     public HazardTests() { Spawned.all.Clear(); scriptsRunClean = true; }
@@ -32,7 +32,7 @@ public class HazardTests : TestScene
         return Live(cam);
     }
 
-    // ---- job 7: enemy weapons and hazards ----
+    // ---- enemy weapons and hazards ----
 
     [Fact]
     public void CannonShootsTheNearestPlayerInTheArena()
@@ -220,7 +220,7 @@ public class HazardTests : TestScene
         Assert.True(cornered.position.x < 10 && cornered.position.y < 0);
     }
 
-    // ---- job 8: targeting ----
+    // ---- targeting ----
 
     [Theory]
     [InlineData("findPlayer", "Near")] // the nearest player, seen or not

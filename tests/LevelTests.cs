@@ -9,7 +9,7 @@ using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
 
-// The level jobs: the generators, zones and cameras, and the level exits.
+// The levels: the generators, zones and cameras, and the level exits.
 public class LevelTests : TestScene
 {
     // ---- scene pieces ----
@@ -109,7 +109,7 @@ public class LevelTests : TestScene
         return GameObject.FindGameObjectsWithTag(tag).Where(o => name == null || o.name == name).Select(o => o.transform.position.x).OrderBy(x => x).ToArray();
     }
 
-    // ---- 1. Ghost Town ----
+    // ---- Ghost Town ----
 
     static StageGeneratorGhostTown GhostTown(int level, int qi, params StageGeneratorGhostTown.LevelLayout[] layouts)
     {
@@ -182,7 +182,7 @@ public class LevelTests : TestScene
         Assert.Equal((3f, 9f), (sasquatch.leapBoundL, sasquatch.leapBoundR));
     }
 
-    // ---- 2. Qi-budget levels ----
+    // ---- Qi-budget levels ----
 
     static GameObject Zone(string name, int enemyCount = 1, int spots = 1)
     {
@@ -332,7 +332,7 @@ public class LevelTests : TestScene
         Assert.Empty(Driver.Errors);
     }
 
-    // ---- 3. Fixed-tier levels ----
+    // ---- Fixed-tier levels ----
 
     // Notes whether the loading screen was up when the level maker made the zone.
     class LoadingProbe : MonoBehaviour
@@ -530,7 +530,7 @@ public class LevelTests : TestScene
         Assert.Equal(new[] { 60f }, Xs("Untagged", "Bounded"));
     }
 
-    // ---- 4. Zones and cameras ----
+    // ---- Zones and cameras ----
 
     static Transform Spot(float x)
     {
@@ -707,7 +707,7 @@ public class LevelTests : TestScene
         Assert.Empty(Driver.Errors);
     }
 
-    // ---- 6. Level exits ----
+    // ---- Level exits ----
 
     [Theory]
     [InlineData(true)]

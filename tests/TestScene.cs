@@ -20,7 +20,7 @@ public abstract class TestScene : IDisposable
         SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Level2") Level2(); };
     }
 
-    // Set by the classes whose jobs all run clean: their tests also fail when a script threw.
+    // Set by the classes whose tests all run clean: their tests also fail when a script threw.
     protected bool scriptsRunClean;
 
     public void Dispose()

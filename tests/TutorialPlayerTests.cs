@@ -3,7 +3,7 @@ using Xunit;
 using static PlayerTests;
 using static Scenes;
 
-// Issue 6, job 7: the offline tutorial's player with GameMasterTutorial.
+// The offline tutorial's player with GameMasterTutorial.
 public class TutorialPlayerTests : TestScene
 {
     // Audio, input, the HUD, the tutorial game master, ground and the player with its own controller.

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The player's weapons (issue 7, jobs 1-6): guns, bullets, explosives, beams and the tutorial's weapons.
+// The player's weapons: guns, bullets, explosives, beams and the tutorial's weapons.
 public class WeaponTests : TestScene
 {
     // Every test runs clean: no script threw.
@@ -108,7 +108,7 @@ public class WeaponTests : TestScene
         return bullet;
     }
 
-    // ---- job 1: bullet guns ----
+    // ---- bullet guns ----
 
     [Fact]
     public void RevolverFiresWhileShootIsHeld()
@@ -235,7 +235,7 @@ public class WeaponTests : TestScene
         Assert.True(shot.homingModifier.homing && shot.local && shot.groundShot);
     }
 
-    // ---- job 2: bullet hits ----
+    // ---- bullet hits ----
 
     [Fact]
     public void RevolverBulletHitsTheEnemy()
@@ -353,7 +353,7 @@ public class WeaponTests : TestScene
         Assert.Equal(100 - 10 - 3 * hits, Hp());
     }
 
-    // ---- job 3: fixed-damage projectiles ----
+    // ---- fixed-damage projectiles ----
 
     [Fact]
     public void TestShooterFiresTestBulletsAtTheMouse()
@@ -463,7 +463,7 @@ public class WeaponTests : TestScene
         Assert.Equal(1, Count(kind == "Rocket" ? "Explosion" : "HitEffect"));
     }
 
-    // ---- job 4: explosives ----
+    // ---- explosives ----
 
     // A rocket whose explosion is a trigger box with the player's explosive damager.
     static ExplosiveMoveTrail Rocket()
@@ -546,7 +546,7 @@ public class WeaponTests : TestScene
         Assert.True(!gun.fuze.activeSelf && Count("Rocket") == 1);
     }
 
-    // ---- job 5: charge laser, beam, instrument ----
+    // ---- charge laser, beam, instrument ----
 
     [Fact]
     public void ChargeLaserShotGrowsWhileHeld()
@@ -625,7 +625,7 @@ public class WeaponTests : TestScene
         Assert.True(first.curHealth == 70 && second.curHealth == 70); // (10 + 5) x headShotBoost 2 each
     }
 
-    // ---- job 6: the tutorial's weapons ----
+    // ---- the tutorial's weapons ----
 
     // The tutorial level (the lobby's sounds and input, the UI, its game master, ground) and the tutorial player on it.
     static GameObject TutorialPlayer()
